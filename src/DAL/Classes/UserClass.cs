@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using BelreRio.DAL.User;
+using LorvoVan.Common;
+using BelreRio.Objects;
+using BelreRio.DAL.Common;
+
+namespace BelreRio.Classes
+{
+    public class UserClass
+    {       
+        private UserInteraction objUserInteraction = UserInteraction.Instance;
+
+        public static string _NoteBackground = "", _PenColor = "";
+
+        public static double _PenSize;
+
+        public static string _FontFamily = "";
+
+        public static string _DefaultWebcam = "";
+
+        public static UserObject user = null;
+
+        static UserClass()
+        {
+            UserInteraction objUserInteraction = UserInteraction.Instance;
+            user = objUserInteraction.GetUserDetails(1001);
+
+            if (user != null)
+            {
+                _NoteBackground = user.NoteBackground;
+                _PenColor = user.PenBrushColor;
+                _PenSize = Convert.ToDouble(user.PenSize,new CultureInfo("en-US"));
+                _FontFamily = user.FontFamily;
+            }
+        }
+
+        public bool AddUser(UserObject objUser)
+        {
+            try
+            {
+                bool bAddUser = objUserInteraction.AddUser(objUser);
+
+                return bAddUser;
+            }
+            catch (Exception ex)
+            {
+                ExceptionLogger.AppendToLog(ex);
+                return false;
+            }
+        }
+
+        public void SetActiveUserDetails(int UserId)
+        {
+            user = objUserInteraction.GetUserDetails(UserId);
+        }
+
+        public UserObject GetUserDetails(int UserId)
+        {
+            try
+            {
+                UserObject objUser = new UserObject();
+                objUser = objUserInteraction.GetUserDetails(UserId);
+
+                return objUser;
+            }
+            catch (Exception ex)
+            {
+                ExceptionLogger.AppendToLog(ex);
+                return null;
+            }
+        }
+
+        public bool UpdateUserDetails(UserObject User)
+        {
+            try
+            {
+                bool bUpdate = objUserInteraction.UpdateUserDetails(User);
+
+                return bUpdate;
+            }
+            catch (Exception ex)
+            {
+                ExceptionLogger.AppendToLog(ex);
+                return false;
+            }
+        }
+
+        public bool SaveUserNoteColorSettings(int UserId, string PenColor, string PenSize, string NoteBackground,string Font)
+        {
+            try 
+            {
+                bool bSaveUserColorSettings = objUserInteraction.SaveUserNoteColorSettings(UserId, PenColor, PenSize, NoteBackground,Font);
+
+                if (bSaveUserColorSettings)
+                {
+                    _NoteBackground = NoteBackground;
+                    _PenSize = Convert.ToDouble(PenSize, new CultureInfo("en-US"));
+                    _PenColor = PenColor;
+                    _FontFamily = Font;
+                }
+
+                return bSaveUserColorSettings;
+            }
+            catch (Exception ex)
+            {
+                ExceptionLogger.AppendToLog(ex);
+                return false;
+            }
+        }
+
+        public void SaveUserWebcamSettings(int UserId, string SelectedWebcam)
+        {
+            try
+            {
+                objUserInteraction.SaveUserWebcamSettings(UserId, SelectedWebcam);
+
+            }
+            catch (Exception ex)
+            {
+                ExceptionLogger.AppendToLog(ex);
+            }
+        }
+
+        //Email Related functions
+        public List<string> GetUserEmailAddresses()
+        {
+            return objUserInteraction.GetEmailAddresses(CommonDataFunctions.familyID);
+        }
+        public bool SaveEmailAddress(string Email)
+        {
+            return objUserInteraction.SaveEmailaddress(Email, CommonDataFunctions.familyID);
+        }
+
+        public bool DeleteEmailAddress(string strEmailAddress)
+        {
+            return objUserInteraction.DeleteEmailAddress(strEmailAddress, CommonDataFunctions.familyID);
+        }
+
+        public bool SaveUserEmailSettings(bool boolUseCalendarSettings, string strUserName, string strPassword, string strProvider, string strPort, bool boolIsSSLEnable)
+        {
+            try
+            {
+                bool bSaveEmailSettings = objUserInteraction.SaveUserEmailSettings(boolUseCalendarSettings, strUserName, strPassword, strProvider, strPort, boolIsSSLEnable);
+                return bSaveEmailSettings;
+            }
+            catch (Exception ex)
+            {
+                ExceptionLogger.AppendToLog(ex);
+                return false;
+            }
+        }
+
+        public bool SetEnableFieldForNotes(bool IsEnabled)
+        {
+            try
+            {
+                bool bEnableNotes = objUserInteraction.SetEnableFieldForNotes(IsEnabled);                
+                return bEnableNotes;
+            }
+            catch (Exception ex)
+            {
+                ExceptionLogger.AppendToLog(ex);
+                return false;
+            }
+        }
+    }
+}

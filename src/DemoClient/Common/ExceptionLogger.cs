@@ -1,0 +1,97 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Security;
+using System.Text;
+
+namespace LorvoVan.Common
+{
+    public static class ExceptionLogger
+    {
+        /// <summary>
+        /// To Append exception messages to the Application Event Log
+        /// </summary>
+        public static void AppendToLog(Exception excep)
+        {
+            try
+            {
+                var m_LogSource = new EventLog();
+                m_LogSource.Source = "HPTouchSmartNotes";
+                m_LogSource.WriteEntry("Application Name: IXVEVO TouchSmart Notes\n Exception Type:" + excep.GetType() + "\n" + excep.StackTrace, EventLogEntryType.Error);
+            }
+            catch (SecurityException)
+            {
+                AppendInfo("Under Privileged");
+            }
+            catch
+            {
+                AppendInfo("Error writing to log");
+            }
+        }
+
+        /// <summary>
+        /// To Append string messages to the Application Event Log
+        /// </summary>
+        public static void AppendToLog(string excep)
+        {
+            try
+            {
+                var m_LogSource = new EventLog();
+                m_LogSource.Source = "HPTouchSmartNotes";
+                m_LogSource.WriteEntry("Application Name: IXVEVO TouchSmart Notes\n" + excep, EventLogEntryType.Information);
+            }
+            catch (SecurityException)
+            {
+                AppendInfo("Under Privileged");
+            }
+            catch
+            {
+                AppendInfo("Error writing to log");
+            }
+        }
+
+        private static string strLogPathName = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\TouchSmartData\Log\TouchSmartNotesLog.txt";
+        private static string strDirectoryPathName = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\TouchSmartData\Log";
+
+        private static void AppendInfo(string strInfo)
+        {
+            try
+            {
+                if (!Directory.Exists(strDirectoryPathName))
+                {
+                    Directory.CreateDirectory(strDirectoryPathName);
+                }
+
+                var strLogContents = new StringBuilder();
+                if (!File.Exists(strLogPathName))
+                {
+                    File.Create(strLogPathName).Dispose();
+                }
+                else
+                {
+                    var str = new StreamReader(strLogPathName);
+                    if (str != null)
+                    {
+                        strLogContents.Append(str.ReadToEnd());
+                        var cut = strLogContents.ToString().IndexOf(DateTime.Now.AddDays(-2).ToString("MM/dd/yyyy"));
+                        if (cut > 0)
+                        {
+                            strLogContents.Remove(0, cut);
+                        }
+                    }
+                    str.Close();
+                    str.Dispose();
+                }
+
+                strLogContents.Append(DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss") + Environment.NewLine);
+                strLogContents.Append(strInfo + Environment.NewLine);
+                strLogContents.Append("---------------------------------------------------------------------------------------------------" + Environment.NewLine);
+                File.WriteAllText(strLogPathName, strLogContents.ToString());
+
+            }
+            catch
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Windows;
+
+namespace BelreRioCalendar
+{
+    public class App : Application
+    {
+        public App() : base()
+        {
+           
+        }
+    }   
+}
