@@ -7,7 +7,6 @@ using System.Text;
 using System.IO;
 using System.Windows.Controls;
 using LorvoVan.Common;
-using LorvoVan.XmlUtilityFunctions;
 using System.Windows;
 using BelreRio.Classes;
 using BelreRio.Objects;

@@ -9,6 +9,8 @@ using System.Globalization;
 using BelreRio.DAL;
 using System.Text.RegularExpressions;
 using System.Windows;
+using System.Xml;
+using System.Printing;
 
 namespace BelreRio.CommonControls
 {
@@ -78,6 +80,12 @@ namespace BelreRio.CommonControls
         public static bool IsNoCamAvailable = false;
         public static bool IsRemoveImageStroke=false;
         public static bool IsSmartletCapable = false;
+        public static bool isFirstSync = false;
+        public static bool HasAccountSettingsChanged = false;
+        public static bool IsCacheNeedsToBeUpdateByService = false;
+        public static XmlDocument xmlDocEvents;
+        public static XmlDocument xmlDocEventsEmail;
+        public static PageMediaSizeName paperType = PageMediaSizeName.NorthAmericaLetter;
 
         /// <summary>
         /// Events

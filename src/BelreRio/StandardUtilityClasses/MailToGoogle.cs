@@ -13,7 +13,6 @@ using BelreRio.DAL.Common;
 using BelreRio.DAL.User;
 using BelreRio.Objects;
 using LorvoVan.Common;
-using BelreRio.Net.Mail;
 namespace BelreRio.Classes
 {
     //SMTP Email Class For Google Mail.
@@ -22,7 +21,7 @@ namespace BelreRio.Classes
         #region Variables
         delegate void raiseError(Object ex);
         private event raiseError RaiseError;
-        SmtpClientEx smtpClient;
+        SmtpClient smtpClient;
         #endregion
 
 
@@ -89,7 +88,7 @@ namespace BelreRio.Classes
                 if (strSender == null || strSender == string.Empty)
                     return false;
 
-                smtpClient = new SmtpClientEx(strSender, Convert.ToInt32(strPort));
+                smtpClient = new SmtpClient(strSender, Convert.ToInt32(strPort));
 
                 NetworkCredential nCredentials = new NetworkCredential(strUsername, strPassword);
                 smtpClient.EnableSsl = true;

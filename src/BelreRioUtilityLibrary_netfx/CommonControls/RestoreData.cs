@@ -552,6 +552,7 @@ namespace BelreRio.CommonControls
                     isrestored = RestoreDataFileIfNotExist(StrFileType.CalendarsFile);
                     isrestored = RestoreDataFileIfNotExist(StrFileType.EventAssignedUserFile);
                     isrestored = RestoreDataFileIfNotExist(StrFileType.EventsFile);
+                    isrestored = RestoreDataFileIfNotExist(StrFileType.EventsEmailFile);
                     isrestored = RestoreDataFileIfNotExist(StrFileType.EventTypesFile);
                     isrestored = RestoreDataFileIfNotExist(StrFileType.DeletedEventsFile);
                 }
@@ -742,6 +743,9 @@ namespace BelreRio.CommonControls
                     break;
                 case StrFileType.EventsFile:
                     strFilePath = CommonDataFunctions.EventsFile;
+                    break;
+                case StrFileType.EventsEmailFile:
+                    strFilePath = CommonDataFunctions.EventsEmailFile;
                     break;
                 case StrFileType.EventTypesFile:
                     strFilePath = CommonDataFunctions.EventTypeFile;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BelreRio.DAL.User;
-using LorvoVan.BLL.User;
 using LorvoVan.Common;
 
 namespace LorvoVan.BLL

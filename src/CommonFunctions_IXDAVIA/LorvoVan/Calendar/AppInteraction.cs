@@ -1587,7 +1587,7 @@ namespace BelreRio.DAL.Calendar
                             CommonControls.Common.xmlDocEvents = xdocEvents;
 
                             //// Load the emails
-                            CommonControls.Common.xmlDocEventsEmail = CommonControls.Common.LoadXMLFile(CommonDataFunctions.EventsEmailFile);
+                            CommonControls.Common.xmlDocEventsEmail = CommonDataFunctions.Instance.LoadXMLFile(CommonDataFunctions.EventsEmailFile);
 
                             //// Set update cache flag.
                             BelreRio.CommonControls.Common.IsCacheNeedsToBeUpdateByService = true;
@@ -1905,7 +1905,7 @@ namespace BelreRio.DAL.Calendar
                         CommonControls.Common.xmlDocEvents = xdocEvents;
 
                         //// Load the email string again from xml file.
-                        CommonControls.Common.xmlDocEventsEmail = CommonControls.Common.LoadXMLFile(CommonDataFunctions.EventsEmailFile);
+                        CommonControls.Common.xmlDocEventsEmail = CommonDataFunctions.Instance.LoadXMLFile(CommonDataFunctions.EventsEmailFile);
                     }
                     catch (Exception exp)
                     {
@@ -3352,7 +3352,7 @@ namespace BelreRio.DAL.Calendar
                                         //// Set the common variable for cache manager.
                                         CommonControls.Common.xmlDocEvents = xdocEvent;
 
-                                        CommonControls.Common.xmlDocEventsEmail = CommonControls.Common.LoadXMLFile(CommonDataFunctions.EventsEmailFile);
+                                        CommonControls.Common.xmlDocEventsEmail = CommonDataFunctions.Instance.LoadXMLFile(CommonDataFunctions.EventsEmailFile);
                                     }
                                     catch (Exception exp)
                                     {
@@ -3458,7 +3458,7 @@ namespace BelreRio.DAL.Calendar
                     xdocEvent.Save(CommonDataFunctions.EventsFile);
                     //// Set the common variable for cache manager.
                     CommonControls.Common.xmlDocEvents = xdocEvent;
-                    CommonControls.Common.xmlDocEventsEmail = CommonControls.Common.LoadXMLFile(CommonDataFunctions.EventsEmailFile);
+                    CommonControls.Common.xmlDocEventsEmail = CommonDataFunctions.Instance.LoadXMLFile(CommonDataFunctions.EventsEmailFile);
                 }
                 catch (Exception exp)
                 {
@@ -3763,7 +3763,7 @@ namespace BelreRio.DAL.Calendar
                     try
                     {
                         xdocEmail.Save(CommonDataFunctions.EventsEmailFile);
-                        CommonControls.Common.xmlDocEventsEmail = CommonControls.Common.LoadXMLFile(CommonDataFunctions.EventsEmailFile);
+                        CommonControls.Common.xmlDocEventsEmail = CommonDataFunctions.Instance.LoadXMLFile(CommonDataFunctions.EventsEmailFile);
                     }
                     catch (System.IO.IOException exp)
                     {

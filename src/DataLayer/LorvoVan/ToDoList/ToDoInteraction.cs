@@ -1227,7 +1227,7 @@ namespace BelreRio.DAL.ToDoList
                 {
                     ListNodes = "@ListUpdationDate";
                 }
-                else if (OrderBy == ToDoListClass.OrderBy.CreationDate)
+                else if (OrderBy == ToDoListClass.OrderBy.PublishDate)
                 {
                     ListNodes = "@ListCreationDate";
                 }

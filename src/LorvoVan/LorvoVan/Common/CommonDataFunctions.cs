@@ -19,6 +19,7 @@ using System.Drawing;
 
 using System.Diagnostics;
 using System.Threading;
+using Google.GData.Calendar;
 namespace BelreRio.DAL.Common
 {
     /// <summary>
@@ -34,6 +35,36 @@ namespace BelreRio.DAL.Common
         public static Version ApplicationAssemblyVersion = new Version();
 
         private static CommonDataFunctions commonDataFunctions = new CommonDataFunctions();
+
+        private string _strIcsFile = string.Empty;
+        private CalendarService _calservToken = null;
+        private List<EventTypeObject> _eventTypeObjectList = new List<EventTypeObject>();
+        private bool _boolOverwriteEvent = false;
+
+        /// <summary>
+        /// Text of the application calendar's .ics file in Windows Calendar.
+        /// </summary>
+        public string strIcsFile { get { return _strIcsFile; } set { _strIcsFile = value; } }
+
+        /// <summary>
+        /// Google calendar service the application signs in to.
+        /// </summary>
+        public CalendarService calservToken
+        {
+            get
+            {
+                if (_calservToken == null)
+                {
+                    _calservToken = new CalendarService(strAppName);
+                }
+                return _calservToken;
+            }
+            set { _calservToken = value; }
+        }
+
+        public List<EventTypeObject> EventTypeObjectList { get { return _eventTypeObjectList; } set { _eventTypeObjectList = value; } }
+
+        public bool boolOverwriteEvent { get { return _boolOverwriteEvent; } set { _boolOverwriteEvent = value; } }
 
         /// <summary>
         /// A singleton instance of this class.
@@ -111,12 +142,22 @@ namespace BelreRio.DAL.Common
         public static string DeletedEventsFile = strXMLPath + "\\DeletedEvents.xml";
 
         public static string RecentCacheFile = strXMLPath + "\\RecentCache.xml";
+        public static string EventsEmailFile = strXMLPath + "\\EventsEmail.xml";
+        public static string TimeZoneFile = AppDomain.CurrentDomain.BaseDirectory + "res\\TimeZones.xml";
+        public static string strWCalFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Microsoft\\Windows Calendar";
 
         public static bool IsTouchScrollerScrolling = false;
         public static bool HasScrolled = false;
         public static int familyID = 1001;
         public static string DefaultStationary = "post-it_white.jpg";
         public static string strAppName = "VelvitoCalmelixCo-IxviNia-Version2.0";
+        public static int intMinEventTypeId = 0;
+
+        public static string strGCalGetCalFeedUri = "http://www.google.com/calendar/feeds/default/owncalendars/full";
+        public static string strBatchFeedUri = "http://www.google.com/calendar/feeds/default/private/full/batch";
+        public static string strAppCalId = string.Empty;
+        public static string strAppCalUri = string.Empty;
+        public static string strDeletedEventStatus = "http://schemas.google.com/g/2005#event.canceled";
 
 
         #endregion
@@ -819,6 +860,22 @@ namespace BelreRio.DAL.Common
         }
 
         /// <summary>
+        /// Loads the events file into Xml Document.
+        /// </summary>
+        public XmlDocument LoadEventXMLFile()
+        {
+            return LoadXMLFile(EventsFile);
+        }
+
+        /// <summary>
+        /// Loads the events e-mail file into Xml Document.
+        /// </summary>
+        public XmlDocument LoadEventEMailXMLFile()
+        {
+            return LoadXMLFile(EventsEmailFile);
+        }
+
+        /// <summary>
         /// Checks whether the tag exists in Element.
         /// </summary>
         /// <param name="TagName">tag name to be searched</param>
@@ -1095,6 +1152,85 @@ namespace BelreRio.DAL.Common
             DateTime dt = Convert.ToDateTime(LastDatePresent, new CultureInfo("en-US"));
 
             return Convert.ToDateTime(dt);
+        }
+
+        /// <summary>
+        /// Updates current calendar latest provider sync date.
+        /// </summary>
+        /// <param name="dateLastUpdatedDate">Date of Last Updated.</param>
+        /// <param name="strProvider">Provider Name</param>
+        public void UpdateCalendarLastUpdatedDate(DateTime dateLastUpdatedDate, string strProvider)
+        {
+            UpdateCalendarDate("LastCalUpdated", dateLastUpdatedDate, strProvider);
+        }
+
+        /// <summary>
+        /// Updates the date the calendar was last synchronized with the provider.
+        /// </summary>
+        /// <param name="dateLastSyncDate">Date of Last Sync.</param>
+        /// <param name="strProvider">Provider Name</param>
+        public void UpdateLastSyncDate(DateTime dateLastSyncDate, string strProvider)
+        {
+            UpdateCalendarDate("LastSyncDate", dateLastSyncDate, strProvider);
+        }
+
+        private void UpdateCalendarDate(string TagName, DateTime dateToSave, string strProvider)
+        {
+            try
+            {
+                XmlDocument xdDocument = LoadXMLFile(CalendarsFile);
+                XmlElement xleRoot = xdDocument.DocumentElement;
+                XmlElement xleChild;
+                foreach (XmlNode xmlnode in xleRoot)
+                {
+                    xleChild = xmlnode as XmlElement;
+                    if (xleChild != null && xleChild.GetAttribute("Provider").ToLower() == strProvider.ToLower())
+                    {
+                        XmlNode xmlDateNode = xleChild.GetElementsByTagName(TagName).Item(0);
+                        if (xmlDateNode == null)
+                        {
+                            xmlDateNode = xleChild.AppendChild(xdDocument.CreateElement(TagName));
+                        }
+                        xmlDateNode.InnerXml = dateToSave.ToString(new CultureInfo("en-US"));
+                        xdDocument.Save(CalendarsFile);
+                        break;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                ExceptionLogger.AppendToLog(ex);
+            }
+        }
+
+        #endregion
+
+        #region Time Zones
+
+        public enum TimeZoneType
+        {
+            Local,
+            LocalOffset
+        };
+
+        /// <summary>
+        /// Gets the time zone code (Olson id) of the zone whose standard name or offset is the key.
+        /// </summary>
+        /// <param name="strKey">Windows standard name (Local) or offset such as "+053000" (LocalOffset)</param>
+        /// <param name="timeZoneType">What the key is</param>
+        /// <returns>Time zone code, empty if none</returns>
+        public string LoadTimeZoneName(string strKey, TimeZoneType timeZoneType)
+        {
+            try
+            {
+                TimeZoneDetails objTimeZoneDetails = new TimeZoneDetails().getTimeZoneDetails(timeZoneType == TimeZoneType.Local ? "TimeZone" : "ZoneOffset", strKey);
+                return objTimeZoneDetails.TimeZoneCode ?? string.Empty;
+            }
+            catch (Exception ex)
+            {
+                ExceptionLogger.AppendToLog(ex);
+                return string.Empty;
+            }
         }
 
         #endregion

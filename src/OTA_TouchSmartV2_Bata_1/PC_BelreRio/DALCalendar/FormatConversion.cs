@@ -10,7 +10,6 @@ using Google.GData.Calendar;
 using Google.GData.Extensions;
 using BelreRio.Objects;
 using BelreRio.DAL.Common;
-using BelreRio.UI.Objects;
 
 using System.Xml;
 using System.Windows.Media;
@@ -329,7 +328,7 @@ namespace BelreRio.DAL.Calendar
 
                     {
                         ExtendedProperty eveExtProperty = new ExtendedProperty();
-                        eveExtProperty.Name = "X-IXVEVO-EventId";
+                        eveExtProperty.Name = "X-HP-EventId";
                         eveExtProperty.Value = eveObject.Id;
                         _eveEntry.ExtensionElements.Add(eveExtProperty);
 
@@ -826,7 +825,7 @@ namespace BelreRio.DAL.Calendar
                             switch (eveExtProperty.Name)
                             {
                                 case "EventId":
-                                case "X-IXVEVO-EventId":
+                                case "X-HP-EventId":
                                     if (objComDataFunc.ValidateEventObjectProperty(eveExtProperty.Value))
                                     {
                                         objEvent.Id = eveExtProperty.Value;
@@ -845,17 +844,17 @@ namespace BelreRio.DAL.Calendar
                                     break;
 
                                 case "GSynchNeeded":
-                                case "X-IXVEVO-GSynchNeeded":
+                                case "X-IXVEVO-SyncToGCalNeeded":
                                     objEvent.SyncToGCalNeeded = false;
                                     break;
 
                                 case "WSynchNeeded":
-                                case "X-IXVEVO-WSynchNeeded":
+                                case "X-IXVEVO-SyncToWinCalNeeded":
                                     objEvent.SyncToWinCalNeeded = true;
                                     break;
 
                                 case "ASynchNeeded":
-                                case "X-IXVEVO-ASynchNeeded":
+                                case "X-IXVEVO-SyncToAppCalNeeded":
                                     objEvent.SyncToAppCalNeeded = false;
                                     break;
 

@@ -64,7 +64,7 @@ namespace LorvoVan.BLL
                     }
                     if (objEvent.EventState == EventObject.EventStates.SavedEvent)
                     {
-                        if (objAppInteraction.CheckIFEventExistsinHPTS(objEvent.Id))
+                        if (objAppInteraction.CheckIFEventExistsinIXDAVIA(objEvent.Id))
                         {
 
                             if (BelreRio.CommonControls.Common.isFirstSync)
@@ -432,7 +432,7 @@ namespace LorvoVan.BLL
         {
             try
             {
-                
+                BelreRio.CommonControls.Common.FilePath = CommonDataFunctions.strWCalFolderPath + "\\Calendars\\" + CommonDataFunctions.strAppName + ".ics";
                 if (!objWCalInteraction.DoesCalendarExist())
                 {
                     objWCalInteraction.CreateApplicationCalendar();

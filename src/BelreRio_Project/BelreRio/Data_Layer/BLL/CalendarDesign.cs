@@ -8,7 +8,7 @@ using System.Runtime.Remoting.Messaging;
 using System.Xml.Serialization;
 using System.Xml;
 using BelreRio.Objects;
-using BelreRio.CommonControl.EventsCache;
+using BelreRio.CommonControl;
 using BelreRio.DAL.Calendar;
 namespace LorvoVan.BLL
 {
@@ -292,8 +292,7 @@ namespace LorvoVan.BLL
 
         public List<EventPerDates> GetEventsCurrentDayView(DateTime startDate, DateTime EndDdate, BelreRio.CommonControl.EventsCache.CalendarView view)
         {            
-            EventCacheInteraction oEventsController = new EventCacheInteraction();
-            return oEventsController.GetEventsCurrentDayView(startDate, EndDdate, view);
+            return EventsCache.GetEventsForStartEndDateFromeventsForCurrPreNextMonth(startDate, EndDdate, view);
         }
 
         public List<EventObject> GetEventsForWeekView(DateTime DateFrom, DateTime DateTo)
@@ -389,8 +388,7 @@ namespace LorvoVan.BLL
 
         public List<EventPerDates> GetEventsInteractiveMonthView(DateTime DateFrom, DateTime DateTo)
         {
-            EventCacheInteraction oEventsController = new EventCacheInteraction();
-            return oEventsController.GetEventsInteractiveMonthView(DateFrom, DateTo);
+            return EventsCache.GetEventsBetweenSpecifiedRange(DateFrom, DateTo);
         }
     }
 }

@@ -1,12 +1,32 @@
+using System;
 using System.Windows;
+using BelreRio.Classes;
+using BelreRio.CommonControl;
+using BelreRio.CommonControls;
+using LorvoVan.Common;
 
 namespace BelreRioCalendar
 {
-    public class App : Application
+    public partial class App : Application
     {
         public App() : base()
         {
            
+        }
+
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            base.OnStartup(e);
+            try
+            {
+                StringResourceLoader.LoadResourceDictionaries();
+                RestoreData.GetInstance(RestoreData.fileFilter.Calendar).CheckAllDataFiles();
+                EventsCache.Instance.InitializeEventsCache();
+            }
+            catch (Exception ex)
+            {
+                ExceptionLogger.AppendToLog(ex);
+            }
         }
     }   
 }

@@ -86,25 +86,25 @@ namespace BelreRio.Classes
 
                 if (quePrinter.IsNotAvailable || quePrinter.IsOffline || quePrinter.IsServerUnknown || quePrinter.IsOutOfMemory)
                 {
-                    CommonControls.Common.HandleError(new Exception(Application.Current.FindResource("ERR_PrinterNotAvailable").ToString()), "", new object(), true, false, false);
+                    CommonControls.Common.HandleError(new Exception(Application.Current.FindResource("ERR_PrinterNotAvailable").ToString()), this);
                     printStatus = false;
                 }
 
                 if (!quePrinter.HasToner)
                 {
-                    CommonControls.Common.HandleError(new Exception(Application.Current.FindResource("ERR_PrinterTonnerProblem").ToString()), "", new object(), true, false, false);
+                    CommonControls.Common.HandleError(new Exception(Application.Current.FindResource("ERR_PrinterTonnerProblem").ToString()), this);
                     printStatus = false;
                 }
 
                 if (quePrinter.IsOutOfPaper || quePrinter.HasPaperProblem || quePrinter.IsManualFeedRequired || quePrinter.IsPaperJammed || quePrinter.PagePunt)
                 {
-                    CommonControls.Common.HandleError(new Exception(Application.Current.FindResource("ERR_PrinterPaperProblem").ToString()), "", new object(), true, false, false);
+                    CommonControls.Common.HandleError(new Exception(Application.Current.FindResource("ERR_PrinterPaperProblem").ToString()), this);
                     printStatus = false;
                 }
 
                 if (quePrinter.IsDoorOpened || quePrinter.IsInError || quePrinter.IsOutputBinFull || quePrinter.NeedUserIntervention)
                 {
-                    CommonControls.Common.HandleError(new Exception(Application.Current.FindResource("ERR_PrinterProblem").ToString()), "", new object(), true, false, false);
+                    CommonControls.Common.HandleError(new Exception(Application.Current.FindResource("ERR_PrinterProblem").ToString()), this);
                     printStatus = false;
                 }
 
@@ -173,7 +173,7 @@ namespace BelreRio.Classes
                             catch (AccessViolationException ex)
                             {
                                 visualsToXpsDocument.Cancel();
-                                CommonControls.Common.HandleError(new Exception(Application.Current.FindResource("ERR_PrinterNotAvailable").ToString()), "", new object(), true, false, false);
+                                CommonControls.Common.HandleError(new Exception(Application.Current.FindResource("ERR_PrinterNotAvailable").ToString()), this);
                                 ExceptionLogger.AppendToLog(ex);
                                 break;
                             }
@@ -182,12 +182,12 @@ namespace BelreRio.Classes
                                 visualsToXpsDocument.Cancel();
                                 if (ex is PrintingCanceledException)
                                 {
-                                    CommonControls.Common.HandleError(new Exception(Application.Current.FindResource("ERR_PrintingCancelled").ToString()), "", new object(), true, false, false);
+                                    CommonControls.Common.HandleError(new Exception(Application.Current.FindResource("ERR_PrintingCancelled").ToString()), this);
                                     break;
                                 }
                                 else if (ex is System.IO.IOException && quePrinter.IsXpsDevice)
                                 {
-                                    CommonControls.Common.HandleError(new Exception(Application.Current.FindResource("ERR_PrinterFileInUse").ToString()), "", new object(), true, false, false);
+                                    CommonControls.Common.HandleError(new Exception(Application.Current.FindResource("ERR_PrinterFileInUse").ToString()), this);
                                 }
                                 ExceptionLogger.AppendToLog(ex);
                                 break;

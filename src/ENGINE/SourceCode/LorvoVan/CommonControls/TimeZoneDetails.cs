@@ -24,16 +24,16 @@ namespace BelreRio.CommonControls
                 _timeZone = value;
             }
         }
-        private string _timeZoneCode;
+        private string _timeZoneName;
         public string TimeZoneName
         {
             get
             {
-                return _timeZoneCode;
+                return _timeZoneName;
             }
             set
             {
-                _timeZoneCode = value;
+                _timeZoneName = value;
             }
         }
 
@@ -49,6 +49,7 @@ namespace BelreRio.CommonControls
                 _zoneOffset = value;
             }
         }
+        private string _timeZoneCode;
         public string TimeZoneCode
         {
             get
@@ -83,7 +84,7 @@ namespace BelreRio.CommonControls
                             case "timezonename":
                                 objXmlElement = (XmlElement)objDocroot.SelectSingleNode("/DataRoot/Zone[TimeZoneName=" + searchLiteral + "]");
                                 break;
-                            case "zoneoffest":
+                            case "zoneoffset":
                                 objXmlElement = (XmlElement)objDocroot.SelectSingleNode("/DataRoot/Zone[ZoneOffset=" + searchLiteral + "]");
                                 break;
                             case "timezonecode":
