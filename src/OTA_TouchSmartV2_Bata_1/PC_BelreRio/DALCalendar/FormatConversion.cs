@@ -2482,7 +2482,7 @@ namespace BelreRio.DAL.Calendar
                     strReturn = "PT1H";
                     break;
 
-                case "Hours_2 ":
+                case "Hours_2":
                     strReturn = "PT2H";
                     break;
 
