@@ -20,6 +20,8 @@ namespace BelreRioCalendar
             try
             {
                 StringResourceLoader.LoadResourceDictionaries();
+                RestoreData.GetInstance(RestoreData.fileFilter.Notes).CheckUserDataFile();
+                RestoreData.GetInstance(RestoreData.fileFilter.Notes).CheckAllDataFiles();
                 RestoreData.GetInstance(RestoreData.fileFilter.Calendar).CheckAllDataFiles();
                 EventsCache.Instance.InitializeEventsCache();
             }
