@@ -269,9 +269,9 @@ namespace BelreRioCalendar.Objects
 
                             if (_enough)
                                 break;
-
-                            PrintIndex++;
                         }
+
+                        PrintIndex++;
                     }
 
                 }

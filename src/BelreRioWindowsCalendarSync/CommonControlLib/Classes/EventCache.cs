@@ -302,7 +302,7 @@ namespace BelreRio.CommonControl
                             eventCollectionFromEventCache = GetEventsBetweenSpecifiedRange(startDate.Date, cacheStartDate.Date.AddDays(-1));
                             for(int i=0;i<eventsForCurrPreNextThreeMonths.Count;i++)
                             {
-                                if (eventsForCurrPreNextThreeMonths[i].EventDate.Date >= cacheEndDate.AddDays(-day).Date)
+                                if (eventsForCurrPreNextThreeMonths[i].EventDate.Date > endDate.Date)
                                     break;
                                 eventCollectionFromEventCache.Add(eventsForCurrPreNextThreeMonths[i]);
                             }

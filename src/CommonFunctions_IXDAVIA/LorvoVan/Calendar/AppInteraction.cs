@@ -276,12 +276,12 @@ namespace BelreRio.DAL.Calendar
                 strXPath += " or (number(translate(translate(translate(EventDateFrom,'-',''),' ',''),':',''))  >='" + Convert.ToInt64(StartDate.ToString("yyyyMMdd") + "0000") + "' and number(translate(translate(translate(EventDateFrom,'-',''),' ',''),':','')) <='" + Convert.ToInt64(EndDate.ToString("yyyyMMdd") + "2400") + "' and number(translate(translate(translate(EventDateTo,'-',''),' ',''),':','')) >='" + Convert.ToInt64(EndDate.ToString("yyyyMMdd") + "2400") + "')";
 
 
-                if (AllDayFilter == EventClass.AllDayFilter.None)
+                if (AllDayFilter == EventClass.AllDayFilter.AllDayEvents)
                 {
                     strXPath = strXPath + " and (IsAllDay = 'True')";
                 }
 
-                if (RecurringFilter == EventClass.RecurringFilter.None)
+                if (RecurringFilter == EventClass.RecurringFilter.RecurringEvents)
                 {
                     strXPath = strXPath + " and (IsRecurring = 'True')";
                 }
@@ -1129,7 +1129,7 @@ namespace BelreRio.DAL.Calendar
 
                 strXPath += ")";
 
-                strXPath += " and (Reminder != 'None')) or (Reminder !='None' and Repeat != 'None'))";
+                strXPath += " and (Reminder != 'None')) or (Reminder !='None' and Repeat != 'NONE'))";
 
                 strXPath += "]";
 
@@ -1244,7 +1244,7 @@ namespace BelreRio.DAL.Calendar
                                         AddToReminderlist = true;
                                         intDiff = StartDate.Date.Subtract(reminderTime.Date).Days / 7;
 
-                                        if (intDiff == 0)
+                                        if (intDiff >= 0)
                                         {
                                             if (StartDate.Date.Subtract(reminderTime.Date).Days % 7 > 0)
                                                 intDiff = intDiff + 1;
@@ -1738,7 +1738,7 @@ namespace BelreRio.DAL.Calendar
                                     {
                                         xEvent = (XmlElement)xNode;
 
-                                        DateTime Updateddate = BindEngine.ConvertStringToDate(xNode.Attributes[5].Value);
+                                        DateTime Updateddate = BindEngine.ConvertStringToDate(xNode.Attributes["UpdateDate"].Value);
                                         if (Updateddate >= objEvent.Updated)
                                         {
                                             bool allowToUpdateEvent = true;
@@ -1877,7 +1877,7 @@ namespace BelreRio.DAL.Calendar
                             {
                                 XmlEvent = (XmlElement)xNode;
 
-                                DateTime Updateddate = BindEngine.ConvertStringToDate(xNode.Attributes[5].Value);
+                                DateTime Updateddate = BindEngine.ConvertStringToDate(xNode.Attributes["UpdateDate"].Value);
                                 if (Updateddate < objEvent.Updated)
                                 {
                                     objEvent.Id = xNode.Attributes["Id"].Value;
@@ -2338,7 +2338,7 @@ namespace BelreRio.DAL.Calendar
                 {
                     ////Fetch event node.
                     XmlElement xRoot = xdocEvents.DocumentElement;
-                    XmlNode xEventNode = xRoot.SelectSingleNode("/DataRoot/Event[@Id=" + XPathLiteral(objEvent.Id) + "]");
+                    XmlNode xEventNode = xRoot.SelectSingleNode("/DataRoot/Event[Id=" + XPathLiteral(objEvent.Id) + "]");
 
                     if (xEventNode == null)
                     {
@@ -2456,7 +2456,7 @@ namespace BelreRio.DAL.Calendar
                 {
                     ////Fetch event node.
                     XmlElement xRoot = xdocEvents.DocumentElement;
-                    XmlNode xEventNode = xRoot.SelectSingleNode("/DataRoot/Event[@Id=" + XPathLiteral(eventID) + "]");
+                    XmlNode xEventNode = xRoot.SelectSingleNode("/DataRoot/Event[Id=" + XPathLiteral(eventID) + "]");
 
                     if (xEventNode == null)
                     {

@@ -701,12 +701,12 @@ namespace BelreRio.DAL.ToDoList
                         if (common.CheckTagExists("Title", xelemList))
                         {
                             xelemList.GetFirstElementByTagName("Title").InnerXml =
-                                ToDoList.Title == null ? string.Empty : ToDoList.Title;
+                                ToDoList.Title == null ? string.Empty : CommonDataFunctions.ModifyString(ToDoList.Title);
                         }
                         else
                         {
                             node = xdocList.CreateElement("Title");
-                            node.InnerXml = ToDoList.Title; 
+                            node.InnerXml = CommonDataFunctions.ModifyString(ToDoList.Title); 
                             xelemRoot.AppendChild(node);
                         }
 
@@ -885,7 +885,7 @@ namespace BelreRio.DAL.ToDoList
                             isSmartLetExists = ToDoList.IsSmartLetExists.ToString();
                         }
                         xlist.InnerXml = "<Title>" +
-                            ToDoList.Title + "</Title><Author>" +
+                            CommonDataFunctions.ModifyString(ToDoList.Title) + "</Title><Author>" +
                             ToDoList.Author + "</Author><LastUpdatedBy>" +
                             ToDoList.ListLastEditedByUser + "</LastUpdatedBy><IsTrashed>" +
                             ToDoList.IsTrashed + "</IsTrashed><ScaleX>" +

@@ -363,11 +363,11 @@ namespace BelreRio.DAL.User
                     // Get the user node
                     XmlElement Root = xmlDoc.DocumentElement;
                     Root = (XmlElement)Root.SelectSingleNode("/DataRoot/User[@Id='" + Convert.ToInt32(User.Id) + "']");
-                    XmlElementEx xmlElementEx = new XmlElementEx(Root);
                     XmlNode xmlNode;
                     XmlNode xmlUserIcon;
                     if (Root != null)
                     {
+                        XmlElementEx xmlElementEx = new XmlElementEx(Root);
                         // Update user name
                         if (common.CheckTagExists("UserName", xmlElementEx))
                         {
@@ -489,10 +489,10 @@ namespace BelreRio.DAL.User
             {
                 XmlDocument xmlDoc = common.LoadXMLFile(CommonDataFunctions.UsersFile);
                 XmlElement Root = xmlDoc.DocumentElement;
-                XmlElementEx xmlElementEx = new XmlElementEx(Root);
                 Root = (XmlElement)Root.SelectSingleNode("/DataRoot/User[@Id='" + UserId + "']");
                 if (Root != null)
                 {
+                    XmlElementEx xmlElementEx = new XmlElementEx(Root);
                     if (common.CheckTagExists("DefaultWebCam", xmlElementEx))
                     {
                         xmlElementEx.GetFirstElementByTagName("DefaultWebCam").InnerXml = SelectedWebCam;
@@ -530,10 +530,10 @@ namespace BelreRio.DAL.User
             {
                 XmlDocument xmlDoc = common.LoadXMLFile(CommonDataFunctions.UsersFile);
                 XmlElement Root = xmlDoc.DocumentElement;
-                XmlElementEx xmlElementEx = new XmlElementEx(Root);
                 Root = (XmlElement)Root.SelectSingleNode("/DataRoot/User[@Id='" + UserId + "']");
                 if (Root != null)
                 {
+                    XmlElementEx xmlElementEx = new XmlElementEx(Root);
                     if (common.CheckTagExists("UserpenBrushColor", xmlElementEx))
                     {
                         xmlElementEx.GetFirstElementByTagName("UserpenBrushColor").InnerXml = PenColor;
@@ -609,10 +609,10 @@ namespace BelreRio.DAL.User
                 xmlElem = (XmlElement)Root.SelectSingleNode("/DataRoot/User[@Id='" + UserId + "']");
                 if (xmlElem != null)
                 {
-                    if (xmlElem.GetAttribute("IsSelected").ToString() == "true")
+                    if (xmlElem["IsSelected"] != null && xmlElem["IsSelected"].InnerText.ToLowerInvariant() == "true")
                     {
                         XmlElement SuperAdmin = (XmlElement)Root.SelectSingleNode("/DataRoot/User[@Id='" + 1001 + "']");
-                        SuperAdmin.SetAttribute("IsSelected", "true");
+                        SuperAdmin["IsSelected"].InnerText = "True";
                     }
 
                     Root.RemoveChild(xmlElem);
