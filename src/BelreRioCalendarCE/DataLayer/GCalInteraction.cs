@@ -719,6 +719,97 @@ namespace BelreRio.DAL.Calendar
                 return false;
             }
         }
+
+        #region "Main Method"
+        /// <summary>
+        /// Synchronizes the application's events with Google Calendar: writes the events changed on Google to
+        /// Events.xml, posts the application's new, updated and deleted events in batches, and records the Google
+        /// ids and edit URIs they were given. AppInteraction branches on the name of the thread it runs on: the
+        /// caller runs this method on a thread named "GCalSync", as it runs WCalServiceClass.WindowsCalendarSynch
+        /// on one named "WCalSync", and uses a new GCalInteraction for each sync.
+        /// </summary>
+        /// <param name="Username">Google account user name</param>
+        /// <param name="Password">Google account password</param>
+        public void GoogleCalendarSynch(string Username, string Password)
+        {
+            DateTime dateSyncBegan = DateTime.Now;
+            DateTime dateFrom;
+            try
+            {
+                if (!Authenticate(Username, Password))
+                {
+                    return;
+                }
+                if (!DoesCalendarExist() && !CreateCalendar())
+                {
+                    return;
+                }
+                dateFrom = BelreRio.CommonControls.Common.isFirstSync ? DateTime.MinValue : objCommonDataFunction.GetCalendarLastUpdatedDate("Google");
+            }
+            catch (Exception e)
+            {
+                ExceptionLogger.AppendToLog(e);
+                return;
+            }
+
+            // Fetch from Google Calendar
+            try
+            {
+                FetchGoogleEvents(dateFrom, DateTime.MinValue);
+                objAppInteraction.WriteToXML(lstNewEvents);
+                objAppInteraction.WriteToXML(lstUpdatedEvents);
+                objAppInteraction.DeleteEventList(lstDeletedEvents);
+            }
+            catch (Exception e)
+            {
+                ExceptionLogger.AppendToLog(e);
+                return;
+            }
+
+            // Post to Google Calendar
+            try
+            {
+                FetchApplicationEvents(dateFrom, DateTime.MinValue);
+                List<string> lstAppGoogleIds = new List<string>();
+                foreach (AtomFeed batchFeed in new AtomFeed[] { atomInsertedEntries, atomUpdatedEntries, atomDeletedEntries })
+                {
+                    if (batchFeed == null || batchFeed.Entries.Count == 0)
+                    {
+                        continue;
+                    }
+                    AtomFeed batchResult = objCommonDataFunction.calservToken.Insert(new Uri(CommonDataFunctions.strBatchFeedUri), batchFeed);
+                    if (batchFeed == atomDeletedEntries)
+                    {
+                        continue;
+                    }
+                    foreach (AtomEntry entry in batchResult.Entries)
+                    {
+                        EventEntry eventEntry = entry as EventEntry;
+                        foreach (object aTypedObject in entry.ExtensionElements)
+                        {
+                            ExtendedProperty ep = aTypedObject as ExtendedProperty;
+                            if (eventEntry != null && ep != null && ep.Name == "X-HP-EventId")
+                            {
+                                lstAppGoogleIds.Add(ep.Value + "|~|" + eventEntry.EventId + "|~|" + eventEntry.EditUri.ToString());
+                                break;
+                            }
+                        }
+                    }
+                }
+                UpdateEventsForGoogleId(lstAppGoogleIds);
+
+                LastSyncDate = dateSyncBegan;
+                UpdateGoogleLastUpdatedDate(LastSyncDate, "Google");
+                objCommonDataFunction.UpdateLastSyncDate(LastSyncDate, "Google");
+                BelreRio.CommonControls.Common.isFirstSync = false;
+            }
+            catch (Exception e)
+            {
+                ExceptionLogger.AppendToLog(e);
+                return;
+            }
+        }
+        #endregion
     }
 
 }

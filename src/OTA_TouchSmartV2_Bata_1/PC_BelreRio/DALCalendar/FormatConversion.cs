@@ -1069,8 +1069,8 @@ namespace BelreRio.DAL.Calendar
                 if (tzi.IsDaylightSavingTime(eveObject.Date_From))
                 {
                     builderRecurrence.Append("BEGIN:DAYLIGHT" + "\r\n" +
-                                             "TZOFFSETFROM:" + x.ToString().Replace(DateTimeFormatInfo.CurrentInfo.TimeSeparator, string.Empty) + "\r\n" +
-                                             "TZOFFSETTO:" + x1.ToString().Replace(DateTimeFormatInfo.CurrentInfo.TimeSeparator, string.Empty) + "\r\n" +
+                                             "TZOFFSETFROM:" + (x < TimeSpan.Zero ? "" : "+") + x.ToString().Replace(DateTimeFormatInfo.CurrentInfo.TimeSeparator, string.Empty) + "\r\n" +
+                                             "TZOFFSETTO:" + (x1 < TimeSpan.Zero ? "" : "+") + x1.ToString().Replace(DateTimeFormatInfo.CurrentInfo.TimeSeparator, string.Empty) + "\r\n" +
                                              "TZNAME:" + tempTZNAME + "\r\n" +
 
                                              "DTSTART:19700405T020000" + "\r\n" +
@@ -1080,8 +1080,8 @@ namespace BelreRio.DAL.Calendar
                 }
 
                 builderRecurrence.Append("BEGIN:STANDARD" + "\r\n" +
-                                                 "TZOFFSETFROM:" + x1.ToString().Replace(DateTimeFormatInfo.CurrentInfo.TimeSeparator, string.Empty) + "\r\n" +
-                                                 "TZOFFSETTO:" + x.ToString().Replace(DateTimeFormatInfo.CurrentInfo.TimeSeparator, string.Empty) + "\r\n" +
+                                                 "TZOFFSETFROM:" + (x1 < TimeSpan.Zero ? "" : "+") + x1.ToString().Replace(DateTimeFormatInfo.CurrentInfo.TimeSeparator, string.Empty) + "\r\n" +
+                                                 "TZOFFSETTO:" + (x < TimeSpan.Zero ? "" : "+") + x.ToString().Replace(DateTimeFormatInfo.CurrentInfo.TimeSeparator, string.Empty) + "\r\n" +
                                                  "TZNAME:" + tempTZNAME + "\r\n");
 
                 if (tzi.IsDaylightSavingTime(eveObject.Date_From))
