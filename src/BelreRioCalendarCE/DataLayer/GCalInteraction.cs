@@ -782,13 +782,12 @@ namespace BelreRio.DAL.Calendar
                     {
                         continue;
                     }
-                    foreach (AtomEntry entry in batchResult.Entries)
+                    foreach (EventEntry eventEntry in batchResult.Entries)
                     {
-                        EventEntry eventEntry = entry as EventEntry;
-                        foreach (object aTypedObject in entry.ExtensionElements)
+                        foreach (object aTypedObject in eventEntry.ExtensionElements)
                         {
                             ExtendedProperty ep = aTypedObject as ExtendedProperty;
-                            if (eventEntry != null && ep != null && ep.Name == "X-HP-EventId")
+                            if (ep != null && ep.Name == "X-HP-EventId")
                             {
                                 lstAppGoogleIds.Add(ep.Value + "|~|" + eventEntry.EventId + "|~|" + eventEntry.EditUri.ToString());
                                 break;

@@ -298,7 +298,6 @@ namespace BelreRio.CommonControl
                         }
                         else if (startDate.Date <= cacheStartDate.Date && endDate.Date <= cacheEndDate.Date)
                         {
-                            int day = cacheStartDate.Date.Subtract(endDate.Date).Days;
                             eventCollectionFromEventCache = GetEventsBetweenSpecifiedRange(startDate.Date, cacheStartDate.Date.AddDays(-1));
                             for(int i=0;i<eventsForCurrPreNextThreeMonths.Count;i++)
                             {

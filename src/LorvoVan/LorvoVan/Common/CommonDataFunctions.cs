@@ -59,7 +59,6 @@ namespace BelreRio.DAL.Common
                 }
                 return _calservToken;
             }
-            set { _calservToken = value; }
         }
 
         public List<EventTypeObject> EventTypeObjectList { get { return _eventTypeObjectList; } set { _eventTypeObjectList = value; } }
