@@ -164,7 +164,7 @@ namespace BelreRio.DAL.Calendar
                     while (WCalString.Contains("BEGIN:VTODO"))
                     {
                         intStartIndx = WCalString.IndexOf("BEGIN:VTODO");
-                        intEndIndx = WCalString.IndexOf("END:VTODO");
+                        intEndIndx = WCalString.IndexOf("END:VTODO", intStartIndx);
                         strDeltletedEventString = WCalString.Substring(0, intStartIndx);
                         strDeltletedEventString += WCalString.Substring(intEndIndx);
                         WCalString = strDeltletedEventString;
@@ -290,6 +290,10 @@ namespace BelreRio.DAL.Calendar
                         else
                         {
                             WCalFeed = GetUpdatedWinCalEvent(eventObj, WCalFeed);
+                            if (string.IsNullOrEmpty(WCalFeed))
+                            {
+                                return false;
+                            }
                         }
                         if (!string.IsNullOrEmpty(strResult))
                         {

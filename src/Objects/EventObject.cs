@@ -122,7 +122,7 @@ namespace BelreRio.Objects
         public string GoogleId { get { return _googleId; } set { _googleId = value; } }
 
         public Color EventColor { get { return _eventbasecolor; } set { _eventbasecolor = value; } }
-        public Color EventTextColor { get { return Colors.YellowGreen; } set { _eventtextcolor = value; } }
+        public Color EventTextColor { get { return _eventtextcolor; } set { _eventtextcolor = value; } }
         public string TimeZoneName { get { return _timeZoneName; } set { _timeZoneName = value; } }
 
         public string Title { get { return _title; } set { _title = value; } }
@@ -189,7 +189,7 @@ namespace BelreRio.Objects
         private string _vistaId;
         private long _eventTypeId = 0;
         private Color _eventbasecolor;
-        private Color _eventtextcolor;
+        private Color _eventtextcolor = Colors.YellowGreen;
         private string _title;
         private string _userEmailList = string.Empty;
         private string _where;
@@ -332,7 +332,7 @@ namespace BelreRio.Objects
             bool bIsEqual = false;
             try
             {
-                if (Title.Equals(other.Title) && Description.Equals(other.Description))
+                if (string.Equals(Title, other.Title) && string.Equals(Description, other.Description))
                 {
                     if (Date_From.Equals(other.Date_From))
                     {
@@ -342,7 +342,7 @@ namespace BelreRio.Objects
                             {
                                 if (DateOriginalStart.Date.Equals(other.DateOriginalStart.Date))
                                 {
-                                    if (EventTypeId.Equals(other.EventTypeId) && Repeat.Equals(other.Repeat) && Reminder.Equals(other.Reminder))
+                                    if (EventTypeId.Equals(other.EventTypeId) && Repeat.Equals(other.Repeat) && string.Equals(Reminder, other.Reminder))
                                     {
                                         if (IsAllDay.Equals(other.IsAllDay) && UserEmailList.Equals(other.UserEmailList) && UserEmailListWithAttachment.Equals(other.UserEmailListWithAttachment))
                                         {

@@ -3,7 +3,7 @@
 // in memory for the program's run. It keeps the calendars and events it is given, per signed-in user; assigns their
 // ids, edit URIs, Published and Updated times; answers the owned-calendars feed, a calendar's events feed (filtered
 // by updated-min / updated-max) and one event's URI; inserts (one entry, or a batch feed posted to a batch URI) and
-// deletes. Addresses have the GData calendar form, under http://www.google.com/calendar/feeds/:
+// deletes. Addresses have the GData calendar form, under https://www.google.com/calendar/feeds/:
 //   default/owncalendars/full               the user's own calendars (query; insert a CalendarEntry)
 //   default/calendars/{calendarId}          a calendar's Id (delete)
 //   default/owncalendars/full/{calendarId}  a calendar's edit URI (delete)
@@ -24,7 +24,7 @@ namespace Google.GData.Calendar
     {
         private const string Host = "www.google.com";
         private const string FeedsPath = "/calendar/feeds/";
-        private const string FeedsUri = "http://" + Host + FeedsPath;
+        private const string FeedsUri = "https://" + Host + FeedsPath;
         private const string Primary = "default";
         private const string Confirmed = "http://schemas.google.com/g/2005#event.confirmed";
         private const string Canceled = "http://schemas.google.com/g/2005#event.canceled";

@@ -24,7 +24,9 @@ namespace BelreRioCalendar.Tests
         {
             Assert.Equal("PT2H", formatConversion.ConvertToWCalReminder("Hours_2"));
             Assert.Equal("P1W", formatConversion.ConvertToWCalReminder("Weeks_1"));
-            Assert.Null(formatConversion.ConvertToWCalReminder("Minutes_0"));
+            Assert.Equal("PT45M", formatConversion.ConvertToWCalReminder("Minutes_45"));
+            Assert.Equal(EventObject.ReminderBefore.Minutes_45, formatConversion.GetEventReminder("PT45M"));
+            Assert.Null(formatConversion.ConvertToWCalReminder("OnDate"));
             Assert.Equal("0x0000003c", formatConversion.ConvertToGCalReminder("Hours_1"));
             Assert.Equal("0x00002760", formatConversion.ConvertToGCalReminder("Weeks_1"));
         }

@@ -472,6 +472,7 @@ namespace BelreRio.DAL.Calendar
             catch (Exception ex)
             {
                 ExceptionLogger.AppendToLog(ex);
+                throw;
             }
         }
 
@@ -500,7 +501,7 @@ namespace BelreRio.DAL.Calendar
 
             try
             {
-                string getRequestString = @"http://www.google.com/calendar/feeds/default/private/full";
+                string getRequestString = @"https://www.google.com/calendar/feeds/default/private/full";
                 EventQuery query = new EventQuery();
                 EventFeed calFeed;
                 if ((DateFrom.CompareTo(DateTime.MinValue) != 0) && (DateTo.CompareTo(DateTime.MinValue) == 0))
@@ -644,6 +645,7 @@ namespace BelreRio.DAL.Calendar
             catch (Exception ex)
             {
                 ExceptionLogger.AppendToLog(ex);
+                throw;
             }
         }
 
@@ -671,8 +673,7 @@ namespace BelreRio.DAL.Calendar
         {
             try
             {
-                objAppInteraction.UpdateEventForGoogleId(lstAppGoogleIds);
-                return true;
+                return objAppInteraction.UpdateEventForGoogleId(lstAppGoogleIds);
             }
             catch
             {
@@ -795,7 +796,10 @@ namespace BelreRio.DAL.Calendar
                         }
                     }
                 }
-                UpdateEventsForGoogleId(lstAppGoogleIds);
+                if (!UpdateEventsForGoogleId(lstAppGoogleIds))
+                {
+                    return;
+                }
 
                 LastSyncDate = dateSyncBegan;
                 UpdateGoogleLastUpdatedDate(LastSyncDate, "Google");

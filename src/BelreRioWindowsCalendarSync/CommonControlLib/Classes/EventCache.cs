@@ -37,6 +37,7 @@ namespace BelreRio.CommonControl
         public static bool IsEventCacheNeedsToBeRefilled = false;
 
         public static bool IsCacheRunning=false;
+        private static readonly object cacheLock = new object();
 
         BackgroundWorker WorkerforUpdateEventCache = new BackgroundWorker();
 
@@ -101,7 +102,10 @@ namespace BelreRio.CommonControl
                         EventPerDates EventPerDt = new EventPerDates();
                         EventPerDt.EventDate =dt;
                         EventPerDt.lstEvents = objAppinteraction.ConvertXMLtoEventObject(XMLWidthDoc.SelectNodes("/DataRoot/Event"));
-                        eventsForCurrPreNextThreeMonths.Add(EventPerDt);
+                        lock (cacheLock)
+                        {
+                            eventsForCurrPreNextThreeMonths.Add(EventPerDt);
+                        }
                     }
                     dt = dt.AddDays(1); 
                 }
@@ -166,7 +170,7 @@ namespace BelreRio.CommonControl
             Thread myThread = new Thread(new ThreadStart(UpdateEventCacheInBackground));
             myThread.SetApartmentState(ApartmentState.STA);
             myThread.Start();
-             
+            myThread.Join();
         }
         /// <summary>
         /// This method will be used to upate Event Cache if any change is made, to Occurences.
@@ -186,59 +190,62 @@ namespace BelreRio.CommonControl
                 
                 DateTime DateFrom = new DateTime(Common.CurrentNavDate.AddMonths(-2).Year, Common.CurrentNavDate.AddMonths(-2).Month, 1);
                 DateTime DateTo = new DateTime(Common.CurrentNavDate.AddMonths(2).Year, Common.CurrentNavDate.AddMonths(2).Month, CultureInfo.CurrentCulture.Calendar.GetDaysInMonth(Common.CurrentNavDate.AddMonths(2).Year, Common.CurrentNavDate.AddMonths(2).Month));
-                if (eventsForCurrPreNextThreeMonths != null)
+                lock (cacheLock)
                 {
-                    if (eventsForCurrPreNextThreeMonths.Count > 0)
+                    if (eventsForCurrPreNextThreeMonths != null)
                     {
-                        DateTime tmpPrevDate = eventsForCurrPreNextThreeMonths[0].EventDate;
-                        DateTime tmpNextDate = eventsForCurrPreNextThreeMonths[eventsForCurrPreNextThreeMonths.Count - 1].EventDate;
+                        if (eventsForCurrPreNextThreeMonths.Count > 0)
+                        {
+                            DateTime tmpPrevDate = eventsForCurrPreNextThreeMonths[0].EventDate;
+                            DateTime tmpNextDate = eventsForCurrPreNextThreeMonths[eventsForCurrPreNextThreeMonths.Count - 1].EventDate;
 
-                        // only next updated 
-                        //  ---------------current------------updated--------
-                        if (DateTo.Date >= tmpNextDate.Date && DateFrom.Date <= tmpNextDate.Date)
-                        {
-                            int tdays = DateFrom.Date.Subtract(tmpPrevDate.Date).Days;
-                            if (tdays > 0)
+                            // only next updated 
+                            //  ---------------current------------updated--------
+                            if (DateTo.Date >= tmpNextDate.Date && DateFrom.Date <= tmpNextDate.Date)
                             {
-                                List<EventPerDates> EventPreList = GetEventsBetweenSpecifiedRange(tmpNextDate.Date.AddDays(1), DateTo);
-                                foreach (EventPerDates eventprelist in EventPreList)
+                                int tdays = DateFrom.Date.Subtract(tmpPrevDate.Date).Days;
+                                if (tdays > 0)
                                 {
-                                    eventsForCurrPreNextThreeMonths.Add(eventprelist);
+                                    List<EventPerDates> EventPreList = GetEventsBetweenSpecifiedRange(tmpNextDate.Date.AddDays(1), DateTo);
+                                    foreach (EventPerDates eventprelist in EventPreList)
+                                    {
+                                        eventsForCurrPreNextThreeMonths.Add(eventprelist);
+                                    }
+                                    eventsForCurrPreNextThreeMonths.RemoveRange(0, tdays);
                                 }
-                                eventsForCurrPreNextThreeMonths.RemoveRange(0, tdays);
                             }
-                        }
-                        // only prev updated 
-                        //  --------------updated------current-----------
-                        else if (DateFrom.Date <= tmpPrevDate.Date && DateTo.Date >= tmpPrevDate.Date)
-                        {
-                            int pdays = tmpPrevDate.Date.Subtract(DateFrom.Date).Days;
-                            List<EventPerDates> EventPreList = GetEventsBetweenSpecifiedRange(DateFrom.Date, tmpPrevDate.Date.AddDays(-1));
-                            foreach (EventPerDates eventCacheobj in eventsForCurrPreNextThreeMonths)
+                            // only prev updated 
+                            //  --------------updated------current-----------
+                            else if (DateFrom.Date <= tmpPrevDate.Date && DateTo.Date >= tmpPrevDate.Date)
                             {
-                                if (eventCacheobj.EventDate.Date >= tmpNextDate.AddDays(-pdays).Date)
+                                int pdays = tmpPrevDate.Date.Subtract(DateFrom.Date).Days;
+                                List<EventPerDates> EventPreList = GetEventsBetweenSpecifiedRange(DateFrom.Date, tmpPrevDate.Date.AddDays(-1));
+                                foreach (EventPerDates eventCacheobj in eventsForCurrPreNextThreeMonths)
                                 {
-                                    break;
+                                    if (eventCacheobj.EventDate.Date > DateTo.Date)
+                                    {
+                                        break;
+                                    }
+                                    EventPreList.Add(eventCacheobj);
                                 }
-                                EventPreList.Add(eventCacheobj);
+                                eventsForCurrPreNextThreeMonths = EventPreList;
                             }
-                            eventsForCurrPreNextThreeMonths = EventPreList;
+                            else
+                            {
+                                eventsForCurrPreNextThreeMonths.Clear();
+                                eventsForCurrPreNextThreeMonths = GetEventsBetweenSpecifiedRange(DateFrom, DateTo);
+
+                            }
                         }
                         else
                         {
-                            eventsForCurrPreNextThreeMonths.Clear();
                             eventsForCurrPreNextThreeMonths = GetEventsBetweenSpecifiedRange(DateFrom, DateTo);
-
                         }
                     }
                     else
                     {
                         eventsForCurrPreNextThreeMonths = GetEventsBetweenSpecifiedRange(DateFrom, DateTo);
                     }
-                }
-                else
-                {
-                    eventsForCurrPreNextThreeMonths = GetEventsBetweenSpecifiedRange(DateFrom, DateTo);
                 }
 
             }
@@ -263,70 +270,73 @@ namespace BelreRio.CommonControl
             
             try
             {
-                if (eventsForCurrPreNextThreeMonths != null)
+                lock (cacheLock)
                 {
-                    if (eventsForCurrPreNextThreeMonths.Count > 0)
+                    if (eventsForCurrPreNextThreeMonths != null)
                     {
-                        DateTime cacheStartDate = eventsForCurrPreNextThreeMonths[0].EventDate;
-                        DateTime cacheEndDate = eventsForCurrPreNextThreeMonths[eventsForCurrPreNextThreeMonths.Count - 1].EventDate;
-                        while (IsCacheRunning)
+                        if (eventsForCurrPreNextThreeMonths.Count > 0)
                         {
-                            if (startDate.Date >= cacheStartDate.Date && endDate.Date <= cacheEndDate.Date)
-                                    break;
-
-                            cacheStartDate = eventsForCurrPreNextThreeMonths[0].EventDate;
-                            cacheEndDate = eventsForCurrPreNextThreeMonths[eventsForCurrPreNextThreeMonths.Count - 1].EventDate;
-                            Thread.Sleep(1);
-                        }
-
-                        if (startDate.Date >= cacheStartDate.Date && endDate.Date <= cacheEndDate.Date)
-                        {
-                            for (int i = 0; i < eventsForCurrPreNextThreeMonths.Count; i++)
+                            DateTime cacheStartDate = eventsForCurrPreNextThreeMonths[0].EventDate;
+                            DateTime cacheEndDate = eventsForCurrPreNextThreeMonths[eventsForCurrPreNextThreeMonths.Count - 1].EventDate;
+                            while (IsCacheRunning)
                             {
-                                if (eventsForCurrPreNextThreeMonths[i].EventDate.Date >= startDate.Date)
+                                if (startDate.Date >= cacheStartDate.Date && endDate.Date <= cacheEndDate.Date)
+                                        break;
+
+                                cacheStartDate = eventsForCurrPreNextThreeMonths[0].EventDate;
+                                cacheEndDate = eventsForCurrPreNextThreeMonths[eventsForCurrPreNextThreeMonths.Count - 1].EventDate;
+                                Monitor.Wait(cacheLock, 1);
+                            }
+
+                            if (startDate.Date >= cacheStartDate.Date && endDate.Date <= cacheEndDate.Date)
+                            {
+                                for (int i = 0; i < eventsForCurrPreNextThreeMonths.Count; i++)
                                 {
-                                    if (eventsForCurrPreNextThreeMonths[i].EventDate.Date <= endDate.Date)
+                                    if (eventsForCurrPreNextThreeMonths[i].EventDate.Date >= startDate.Date)
+                                    {
+                                        if (eventsForCurrPreNextThreeMonths[i].EventDate.Date <= endDate.Date)
+                                        {
+                                            eventCollectionFromEventCache.Add(eventsForCurrPreNextThreeMonths[i]);
+                                        }
+                                    }
+                                }
+                            }
+                            else if (startDate.Date > cacheEndDate.Date || endDate.Date < cacheStartDate.Date)
+                            {
+                                eventCollectionFromEventCache = GetEventsBetweenSpecifiedRange(startDate, endDate);
+                            }
+                            else if (startDate.Date <= cacheStartDate.Date && endDate.Date <= cacheEndDate.Date)
+                            {
+                                eventCollectionFromEventCache = GetEventsBetweenSpecifiedRange(startDate.Date, cacheStartDate.Date.AddDays(-1));
+                                for(int i=0;i<eventsForCurrPreNextThreeMonths.Count;i++)
+                                {
+                                    if (eventsForCurrPreNextThreeMonths[i].EventDate.Date > endDate.Date)
+                                        break;
+                                    eventCollectionFromEventCache.Add(eventsForCurrPreNextThreeMonths[i]);
+                                }
+                            }
+                            else if (startDate.Date >= cacheStartDate.Date && endDate.Date >= cacheEndDate.Date)
+                            {
+                                DateTime dt = cacheEndDate.Date;
+                                List<EventPerDates> lstEvents = GetEventsBetweenSpecifiedRange(dt.AddDays(1), endDate);
+                                for (int i = 0; i < eventsForCurrPreNextThreeMonths.Count; i++)
+                                {
+                                    if (eventsForCurrPreNextThreeMonths[i].EventDate.Date >= startDate.Date)
                                     {
                                         eventCollectionFromEventCache.Add(eventsForCurrPreNextThreeMonths[i]);
                                     }
                                 }
-                            }
-                        }
-                        else if (startDate.Date > cacheEndDate.Date || endDate.Date < cacheStartDate.Date)
-                        {
-                            eventCollectionFromEventCache = GetEventsBetweenSpecifiedRange(startDate, endDate);
-                        }
-                        else if (startDate.Date <= cacheStartDate.Date && endDate.Date <= cacheEndDate.Date)
-                        {
-                            eventCollectionFromEventCache = GetEventsBetweenSpecifiedRange(startDate.Date, cacheStartDate.Date.AddDays(-1));
-                            for(int i=0;i<eventsForCurrPreNextThreeMonths.Count;i++)
-                            {
-                                if (eventsForCurrPreNextThreeMonths[i].EventDate.Date > endDate.Date)
-                                    break;
-                                eventCollectionFromEventCache.Add(eventsForCurrPreNextThreeMonths[i]);
-                            }
-                        }
-                        else if (startDate.Date >= cacheStartDate.Date && endDate.Date >= cacheEndDate.Date)
-                        {
-                            DateTime dt = cacheEndDate.Date;
-                            List<EventPerDates> lstEvents = GetEventsBetweenSpecifiedRange(dt.AddDays(1), endDate);
-                            for (int i = 0; i < eventsForCurrPreNextThreeMonths.Count; i++)
-                            {
-                                if (eventsForCurrPreNextThreeMonths[i].EventDate.Date >= startDate.Date)
+
+                                for (int i = 0; i < lstEvents.Count; i++)
                                 {
-                                    eventCollectionFromEventCache.Add(eventsForCurrPreNextThreeMonths[i]);
+                                    eventCollectionFromEventCache.Add(lstEvents[i]);
                                 }
                             }
-
-                            for (int i = 0; i < lstEvents.Count; i++)
-                            {
-                                eventCollectionFromEventCache.Add(lstEvents[i]);
-                            }
                         }
-                    }
-                    else
-                    {
-                        eventCollectionFromEventCache = GetEventsBetweenSpecifiedRange(startDate, endDate); 
+                        else
+                        {
+                            eventCollectionFromEventCache = GetEventsBetweenSpecifiedRange(startDate, endDate); 
+                        }
                     }
                 }
                 return eventCollectionFromEventCache;

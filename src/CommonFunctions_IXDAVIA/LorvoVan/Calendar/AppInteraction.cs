@@ -267,13 +267,13 @@ namespace BelreRio.DAL.Calendar
                 //// Load xml file
                 XmlDocument xdocEvents = common.LoadXMLFile(CommonDataFunctions.EventsFile);
 
-                string strXPath = "DataRoot/Event[(number(translate(translate(translate(EventDateFrom,'-',''),' ',''),':',''))  >='" + Convert.ToInt64(StartDate.ToString("yyyyMMdd") + "0000") + "' and number(translate(translate(translate(EventDateTo,'-',''),' ',''),':','')) <='" + Convert.ToInt64(EndDate.ToString("yyyyMMdd") + "2400") + "')";
+                string strXPath = "DataRoot/Event[((number(translate(translate(translate(EventDateFrom,'-',''),' ',''),':',''))  >='" + Convert.ToInt64(StartDate.ToString("yyyyMMdd") + "0000") + "' and number(translate(translate(translate(EventDateTo,'-',''),' ',''),':','')) <='" + Convert.ToInt64(EndDate.ToString("yyyyMMdd") + "2400") + "')";
 
                 strXPath += " or (number(translate(translate(translate(EventDateFrom,'-',''),' ',''),':',''))  <='" + Convert.ToInt64(StartDate.ToString("yyyyMMdd") + "0000") + "' and number(translate(translate(translate(EventDateTo,'-',''),' ',''),':','')) >='" + Convert.ToInt64(EndDate.ToString("yyyyMMdd") + "2400") + "')";
 
                 strXPath += " or (number(translate(translate(translate(EventDateFrom,'-',''),' ',''),':',''))  <='" + Convert.ToInt64(StartDate.ToString("yyyyMMdd") + "0000") + "' and number(translate(translate(translate(EventDateTo,'-',''),' ',''),':','')) >'" + Convert.ToInt64(StartDate.ToString("yyyyMMdd") + "0000") + "' and number(translate(translate(translate(EventDateTo,'-',''),' ',''),':','')) <='" + Convert.ToInt64(EndDate.ToString("yyyyMMdd") + "2400") + "')";
 
-                strXPath += " or (number(translate(translate(translate(EventDateFrom,'-',''),' ',''),':',''))  >='" + Convert.ToInt64(StartDate.ToString("yyyyMMdd") + "0000") + "' and number(translate(translate(translate(EventDateFrom,'-',''),' ',''),':','')) <='" + Convert.ToInt64(EndDate.ToString("yyyyMMdd") + "2400") + "' and number(translate(translate(translate(EventDateTo,'-',''),' ',''),':','')) >='" + Convert.ToInt64(EndDate.ToString("yyyyMMdd") + "2400") + "')";
+                strXPath += " or (number(translate(translate(translate(EventDateFrom,'-',''),' ',''),':',''))  >='" + Convert.ToInt64(StartDate.ToString("yyyyMMdd") + "0000") + "' and number(translate(translate(translate(EventDateFrom,'-',''),' ',''),':','')) <='" + Convert.ToInt64(EndDate.ToString("yyyyMMdd") + "2400") + "' and number(translate(translate(translate(EventDateTo,'-',''),' ',''),':','')) >='" + Convert.ToInt64(EndDate.ToString("yyyyMMdd") + "2400") + "'))";
 
 
                 if (AllDayFilter == EventClass.AllDayFilter.AllDayEvents)
@@ -3654,7 +3654,7 @@ namespace BelreRio.DAL.Calendar
                     XmlNodeList xNodeEmail = xEventEmail.GetElementsByTagName("Email");
                     if (xNodeEmail.Count > 0)
                     {
-                        if ((xNodeEmail.Count == 1) || (string.IsNullOrEmpty(strEmailAddress)))
+                        if ((xNodeEmail.Count == 1 && xNodeEmail.Item(0).InnerText == strEmailAddress) || (string.IsNullOrEmpty(strEmailAddress)))
                         {
                             xRoot.RemoveChild(xEventEmail);
                             flag = true;

@@ -152,8 +152,8 @@ namespace BelreRio.DAL.Common
         public static string strAppName = "VelvitoCalmelixCo-IxviNia-Version2.0";
         public static int intMinEventTypeId = 0;
 
-        public static string strGCalGetCalFeedUri = "http://www.google.com/calendar/feeds/default/owncalendars/full";
-        public static string strBatchFeedUri = "http://www.google.com/calendar/feeds/default/private/full/batch";
+        public static string strGCalGetCalFeedUri = "https://www.google.com/calendar/feeds/default/owncalendars/full";
+        public static string strBatchFeedUri = "https://www.google.com/calendar/feeds/default/private/full/batch";
         public static string strAppCalId = string.Empty;
         public static string strAppCalUri = string.Empty;
         public static string strDeletedEventStatus = "http://schemas.google.com/g/2005#event.canceled";

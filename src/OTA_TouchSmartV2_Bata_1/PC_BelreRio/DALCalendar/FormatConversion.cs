@@ -1865,14 +1865,29 @@ namespace BelreRio.DAL.Calendar
                 case "1 week before":
                     return EventObject.ReminderBefore.Weeks_1;
 
+                case "pt0m":
+                    return EventObject.ReminderBefore.Minutes_0;
+
                 case "pt5m":
                     return EventObject.ReminderBefore.Minutes_5;
+
+                case "pt10m":
+                    return EventObject.ReminderBefore.Minutes_10;
 
                 case "pt15m":
                     return EventObject.ReminderBefore.Minutes_15;
 
+                case "pt20m":
+                    return EventObject.ReminderBefore.Minutes_20;
+
+                case "pt25m":
+                    return EventObject.ReminderBefore.Minutes_25;
+
                 case "pt30m":
                     return EventObject.ReminderBefore.Minutes_30;
+
+                case "pt45m":
+                    return EventObject.ReminderBefore.Minutes_45;
 
                 case "pt1h":
                     return EventObject.ReminderBefore.Hours_1;
@@ -1880,8 +1895,14 @@ namespace BelreRio.DAL.Calendar
                 case "pt2h":
                     return EventObject.ReminderBefore.Hours_2;
 
+                case "pt3h":
+                    return EventObject.ReminderBefore.Hours_3;
+
                 case "pt4h":
                     return EventObject.ReminderBefore.Hours_4;
+
+                case "pt12h":
+                    return EventObject.ReminderBefore.Hours_12;
 
                 case "p1d":
                     return EventObject.ReminderBefore.Days_1;
@@ -2466,16 +2487,36 @@ namespace BelreRio.DAL.Calendar
 
             switch (Reminder)
             {
+                case "Minutes_0":
+                    strReturn = "PT0M";
+                    break;
+
                 case "Minutes_5":
                     strReturn = "PT5M";
+                    break;
+
+                case "Minutes_10":
+                    strReturn = "PT10M";
                     break;
 
                 case "Minutes_15":
                     strReturn = "PT15M";
                     break;
 
+                case "Minutes_20":
+                    strReturn = "PT20M";
+                    break;
+
+                case "Minutes_25":
+                    strReturn = "PT25M";
+                    break;
+
                 case "Minutes_30":
                     strReturn = "PT30M";
+                    break;
+
+                case "Minutes_45":
+                    strReturn = "PT45M";
                     break;
 
                 case "Hours_1":
@@ -2486,8 +2527,16 @@ namespace BelreRio.DAL.Calendar
                     strReturn = "PT2H";
                     break;
 
+                case "Hours_3":
+                    strReturn = "PT3H";
+                    break;
+
                 case "Hours_4":
                     strReturn = "PT4H";
+                    break;
+
+                case "Hours_12":
+                    strReturn = "PT12H";
                     break;
 
                 case "Days_1":

@@ -111,7 +111,7 @@ namespace LorvoVan.BLL
                         objAppEvent = objAppInteraction.GetEventById(Event.Id);
                         if (objAppEvent == null)
                         {
-                            if (Event.EventState == EventObject.EventStates.NewEvent || !lstApplicationDeletedEventsIds.Contains(Event.Id))
+                            if (Event.EventState == EventObject.EventStates.NewEvent || lstApplicationDeletedEventsIds == null || !lstApplicationDeletedEventsIds.Contains(Event.Id))
                             {
                                 _lstEvents.Add(Event);
                             }
@@ -272,7 +272,7 @@ namespace LorvoVan.BLL
                     lstApplicationCalendar_UpdateEvents = new List<EventObject>();
                     foreach (EventObject eObj in lstApplicationCalendar_Events)
                     {
-                        if (eObj.VistaCalendarId.ToLowerInvariant() != "none" && !lstWCalDeletedEventsID.Contains(eObj.Id))
+                        if (eObj.VistaCalendarId.ToLowerInvariant() != "none" && (lstWCalDeletedEventsID == null || !lstWCalDeletedEventsID.Contains(eObj.Id)))
                         {
                             lstApplicationCalendar_UpdateEvents.Add(eObj);
                         }
