@@ -18,6 +18,7 @@ namespace BelreRioCalendar.Tests
             Assert.Equal(date, common.ConvertStringToDate("20261210143005"));
             Assert.Equal(new DateTime(2026, 12, 10), common.ConvertToDateTimeFormat("20261210"));
             Assert.Equal("20261210T143005Z", common.ConvertToWCalDateFormat("20261210143005"));
+            Assert.Equal("2026-12-10T14:30:05", common.ConvertToGCalDateFormat("20261210143005"));
         }
 
         [Fact]

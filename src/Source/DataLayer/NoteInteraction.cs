@@ -438,6 +438,10 @@ namespace BelreRio.DAL.Notes
                         {
                             for (int i = 0; i <= lstNode.Count - 1; i++)
                             {
+                                if (Count != -1 && intCount == Count)
+                                {
+                                    break;
+                                }
                                 XmlElement Nodeelement = (XmlElement)lstNode.Item(i);
                                 NoteObject objNoteObject = GetNoteById(Convert.ToInt32(Nodeelement.GetAttribute("Id")));
                                 lstNotes.Add(objNoteObject);
@@ -1432,7 +1436,7 @@ namespace BelreRio.DAL.Notes
         {
             try
             {
-                XmlDocument doc = common.LoadXMLFile(CommonDataFunctions.EventsAssignedUserFile);
+                XmlDocument doc = common.LoadXMLFile(CommonDataFunctions.NotesFile);
                 if (doc != null)
                 {
                     XmlElement element = doc.DocumentElement;
@@ -1446,7 +1450,7 @@ namespace BelreRio.DAL.Notes
                                 if (elem.GetFirstElementByTagName("IsTrashed").InnerXml.ToString().ToLower() == "true")
                                 {
                                     element.RemoveChild(NotesList[i]);
-                                    doc.Save(CommonDataFunctions.EventsAssignedUserFile);
+                                    doc.Save(CommonDataFunctions.NotesFile);
                                 }
                         }
                     }
@@ -1605,7 +1609,7 @@ namespace BelreRio.DAL.Notes
                     XmlNodeList elements = elem.GetElementsByTagName("Email");
                     if (elements.Count > 0)
                     {
-                        if (elements.Count == 1)
+                        if (elements.Count == 1 && strEmailAddress.CompareTo(elements.Item(0).InnerText) == 0)
                         {
                             root.RemoveChild(elem);
                             boolDeleted = true;

@@ -1151,8 +1151,7 @@ namespace BelreRio.DAL.ToDoList
                     if (r == true)
                     {
                         xelemRootSmartLet.RemoveChild(tempListNodeSmartLet);
-                        xdocListSmartLet.Save(CommonDataFunctions.ListFile);
-                        xmlToDoListDoument = xdocListSmartLet;
+                        xdocListSmartLet.Save(CommonDataFunctions.ListSmartLetFile);
                         return true;
                     }
                     else
@@ -1788,7 +1787,7 @@ namespace BelreRio.DAL.ToDoList
                     XmlNodeList list = xelem.GetElementsByTagName("Email");
                     if (list.Count > 0)
                     {
-                        if (list.Count == 1)
+                        if (list.Count == 1 && strEmailAddress.CompareTo(list.Item(0).InnerText) == 0)
                         {
                             xelemRoot.RemoveChild(xelem);
                             Result = true;
@@ -1957,12 +1956,12 @@ namespace BelreRio.DAL.ToDoList
                     if (common.CheckTagExists("Title", xMain))
                     {
                         xMain.GetFirstElementByTagName("Title").InnerXml = ToDoList.Title == null ? 
-                            string.Empty : ToDoList.Title;
+                            string.Empty : CommonDataFunctions.ModifyString(ToDoList.Title);
                     }
                     else
                     {
                         node = xdocList.CreateElement("Title");
-                        node.InnerXml  =ToDoList.Title ;
+                        node.InnerXml  =CommonDataFunctions.ModifyString(ToDoList.Title) ;
                         xelemRoot.AppendChild(node);
                     }
                     if (common.CheckTagExists("LastUpdatedBy", xMain))
@@ -2031,7 +2030,7 @@ namespace BelreRio.DAL.ToDoList
                         node.InnerXml = ToDoList.IsSmartLetExists.ToString();
                         xelemRoot.AppendChild(node);
                     }
-                    xdocList.Save(CommonDataFunctions.ListSmartLetFile);
+                    xdocList.Save(strXmlPath);
                 }
                 else
                 {
@@ -2062,7 +2061,7 @@ namespace BelreRio.DAL.ToDoList
                     StringBuilder xmlInnerXml = new StringBuilder();
 
                     xmlInnerXml.Append("<Title>" +
-                        ToDoList.Title + "</Title>");
+                        CommonDataFunctions.ModifyString(ToDoList.Title) + "</Title>");
                     xmlInnerXml.Append("<Author>" +
                         ToDoList.Author + "</Author>");
                     xmlInnerXml.Append("<LastUpdatedBy>" +

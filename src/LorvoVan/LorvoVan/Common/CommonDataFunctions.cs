@@ -807,6 +807,7 @@ namespace BelreRio.DAL.Common
                             //Sets attribute if does not exists
                             if (XmlDoc != null && XmlDoc.DocumentElement != null)
                             {
+                                Version v2 = ApplicationAssemblyVersion;
                                 if (!XmlDoc.DocumentElement.HasAttribute("AppVersion"))
                                 {
                                     XmlAttribute appVersionAttribute = XmlDoc.CreateAttribute("AppVersion");
@@ -816,6 +817,7 @@ namespace BelreRio.DAL.Common
                                 else
                                 {
                                     Version v1 = new Version(XmlDoc.DocumentElement.GetAttribute("AppVersion").ToString());
+                                    v2 = v1;
                                     if (v1 != ApplicationAssemblyVersion)
                                     {
                                         XmlDoc.DocumentElement.SetAttribute("AppVersion", ApplicationAssemblyVersion.ToString());
@@ -823,7 +825,6 @@ namespace BelreRio.DAL.Common
                                 }
 
 
-                                Version v2 = new Version(XmlDoc.DocumentElement.GetAttribute("AppVersion").ToString());
                                 if (v2.Major < 3)
                                 {
                                     BelreRio.CommonControls.Common.IsRemoveImageStroke = true;
@@ -1083,7 +1084,7 @@ namespace BelreRio.DAL.Common
 
             DateTime dt = new DateTime(PartDate.Year, PartDate.Month, PartDate.Day, PartTime.Hour, PartTime.Minute, PartTime.Second, PartTime.Millisecond);
 
-            return dt.ToString().Insert(10, "T");
+            return dt.ToString("s");
         }
 
         /// <summary>
@@ -1113,7 +1114,7 @@ namespace BelreRio.DAL.Common
             XmlDocument xdDocument = LoadXMLFile(CalendarsFile);
             XmlElement xleRoot = xdDocument.DocumentElement;
             XmlElement xleChild;
-            string LastDatePresent = ConvertDateToString(CultureInfo.CurrentCulture.Calendar.MinSupportedDateTime);
+            string LastDatePresent = CultureInfo.CurrentCulture.Calendar.MinSupportedDateTime.ToString(new CultureInfo("en-US"));
             foreach (XmlNode xmlnode in xleRoot)
             {
                 xleChild = xmlnode as XmlElement;
@@ -1138,7 +1139,7 @@ namespace BelreRio.DAL.Common
             XmlDocument xdDocument = LoadXMLFile(CalendarsFile);
             XmlElement xleRoot = xdDocument.DocumentElement;
             XmlElement xleChild;
-            string LastDatePresent = ConvertDateToString(CultureInfo.CurrentCulture.Calendar.MinSupportedDateTime);
+            string LastDatePresent = CultureInfo.CurrentCulture.Calendar.MinSupportedDateTime.ToString(new CultureInfo("en-US"));
             foreach (XmlNode xmlnode in xleRoot)
             {
                 xleChild = xmlnode as XmlElement;

@@ -52,41 +52,44 @@ namespace BelreRio.Classes
             {
                 this.objToDoInteraction.ChangeListTrashState(List, TrashState);
             }
-            public void SaveList(string strImagePathForSmartlet)
+            public bool SaveList(string strImagePathForSmartlet)
             {
                 try
                 {
-                    this.objToDoInteraction.SaveList(this._currentList, strImagePathForSmartlet);
+                    return this.objToDoInteraction.SaveList(this._currentList, strImagePathForSmartlet);
                 }
                 catch (Exception ex)
                 {
                     LorvoVan.Common.ExceptionLogger.AppendToLog(ex);
+                    return false;
                 }
             }
 
-            public void SaveListImage(BelreRio.Objects.ToDoListObject List, string strImagePathForSmartlet)
+            public bool SaveListImage(BelreRio.Objects.ToDoListObject List, string strImagePathForSmartlet)
             {
                 try
                 {
-                    this.objToDoInteraction.SaveList(List, strImagePathForSmartlet);
+                    return this.objToDoInteraction.SaveList(List, strImagePathForSmartlet);
                 }
                 catch (Exception ex)
                 {
                     LorvoVan.Common.ExceptionLogger.AppendToLog(ex);
+                    return false;
                 }
             }
 
 
 
-            public void DeleteList(BelreRio.Objects.ToDoListObject List)
+            public bool DeleteList(BelreRio.Objects.ToDoListObject List)
             {
                 try
                 {
-                    this.objToDoInteraction.DeleteList(List);
+                    return this.objToDoInteraction.DeleteList(List);
                 }
                 catch (Exception ex)
                 {
                     LorvoVan.Common.ExceptionLogger.AppendToLog(ex);
+                    return false;
                 }
             }
 

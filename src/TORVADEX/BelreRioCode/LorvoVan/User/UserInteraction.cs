@@ -147,8 +147,8 @@ namespace BelreRio.DAL.User
                     xmlElem.SetAttributeNode(attrId);
                     string userIcon = objUser.Icon == null ? string.Empty : objUser.Icon.ToString();
 
-                    xmlElem.InnerXml = "<IsSelected>" + objUser.IsSelected.ToString() + "</IsSelected><UserName>" + objUser.Name + "</UserName><UserpenBrushColor>" + objUser.PenBrushColor +
-                                       "</UserpenBrushColor><UserPenSize>" + objUser.PenSize + "</UserPenSize><UserNoteBackgroundColor>" + objUser.NoteBackground + "</UserNoteBackgroundColor><UserEmail>" + objUser.Email +
+                    xmlElem.InnerXml = "<IsSelected>" + objUser.IsSelected.ToString() + "</IsSelected><UserName>" + CommonDataFunctions.ModifyString(objUser.Name) + "</UserName><UserpenBrushColor>" + objUser.PenBrushColor +
+                                       "</UserpenBrushColor><UserPenSize>" + objUser.PenSize + "</UserPenSize><UserNoteBackgroundColor>" + objUser.NoteBackground + "</UserNoteBackgroundColor><UserEmail>" + CommonDataFunctions.ModifyString(objUser.Email) +
                                        "</UserEmail><DefaultWebCam>" + objUser.DefaultWebCam + "</DefaultWebCam><IsFamily>" + objUser.IsFamily.ToString() + "</IsFamily><UserIconImage>" + userIcon + "</UserIconImage>";
 
                     xmlRootElement.AppendChild(xmlElem);
@@ -258,7 +258,7 @@ namespace BelreRio.DAL.User
 
                                         if (xmlElement.GetAttribute("isCalSSLEnable") != null && Convert.ToString(xmlElement.GetAttribute("isCalSSLEnable")) != string.Empty)
                                         {
-                                            Convert.ToBoolean(xmlElement.GetAttribute("isCalSSLEnable"));
+                                            objUser.IsCalSSLEnable = Convert.ToBoolean(xmlElement.GetAttribute("isCalSSLEnable"));
                                         }
 
                                         objUser.CalendarUserPassword = CommonDataFunctions.UnprotectData(objUser.CalendarUserPassword);
@@ -371,13 +371,13 @@ namespace BelreRio.DAL.User
                         // Update user name
                         if (common.CheckTagExists("UserName", xmlElementEx))
                         {
-                            xmlElementEx.GetFirstElementByTagName("UserName").InnerXml = User.Name;
+                            xmlElementEx.GetFirstElementByTagName("UserName").InnerXml = CommonDataFunctions.ModifyString(User.Name);
 
                         }
                         else
                         {
                             xmlNode = xmlDoc.CreateElement("UserName");
-                            xmlNode.InnerXml = User.Name;
+                            xmlNode.InnerXml = CommonDataFunctions.ModifyString(User.Name);
                             Root.AppendChild(xmlNode);
                         }
 
@@ -776,7 +776,7 @@ namespace BelreRio.DAL.User
                         if (isNewEmail)
                         {
                             XmlNode xmlNode = xmlDoc.CreateElement("Email");
-                            xmlNode.InnerXml = strEmail;
+                            xmlNode.InnerXml = CommonDataFunctions.ModifyString(strEmail);
                             xmlElem.AppendChild(xmlNode);
                         }
                     }
@@ -788,7 +788,7 @@ namespace BelreRio.DAL.User
                         XmlAttribute attrId = xmlDoc.CreateAttribute("Id");
                         attrId.Value = UserId.ToString();
                         xmlElem.SetAttributeNode(attrId);
-                        xmlElem.InnerXml = "<Email>" + strEmail + "</Email>";
+                        xmlElem.InnerXml = "<Email>" + CommonDataFunctions.ModifyString(strEmail) + "</Email>";
 
                         Root.AppendChild(xmlElem);
                     }
@@ -862,7 +862,7 @@ namespace BelreRio.DAL.User
                                             // Updating the Email setting information into the XML file.
                                             XmlElementEx xmlElementExChild = new XmlElementEx(xmlElementChild);
                                             xmlElementExChild.GetFirstElementByTagName("Provider").InnerXml = strProvider;
-                                            xmlElementExChild.GetFirstElementByTagName("UserName").InnerXml = strUserName;
+                                            xmlElementExChild.GetFirstElementByTagName("UserName").InnerXml = CommonDataFunctions.ModifyString(strUserName);
                                             xmlElementExChild.GetFirstElementByTagName("Password").InnerXml = strPassword;
                                             xmlElementExChild.GetFirstElementByTagName("Port").InnerXml = strPort;
                                             break;
@@ -886,7 +886,7 @@ namespace BelreRio.DAL.User
                                             strPassword = CommonDataFunctions.ProtectData(strPassword);
                                         }
 
-                                        xmlEmailSettingsElementForNotes.InnerXml = "<Provider>" + strProvider + "</Provider><UserName>" + strUserName + "</UserName><Password>" + strPassword + "</Password><Port>" + strPort + "</Port>";
+                                        xmlEmailSettingsElementForNotes.InnerXml = "<Provider>" + strProvider + "</Provider><UserName>" + CommonDataFunctions.ModifyString(strUserName) + "</UserName><Password>" + strPassword + "</Password><Port>" + strPort + "</Port>";
                                         xmlEmailSettingsElement.AppendChild(xmlEmailSettingsElementForNotes);
 
                                         xmlElement.AppendChild(xmlEmailSettingsElement);
@@ -910,7 +910,7 @@ namespace BelreRio.DAL.User
                                     strPassword = CommonDataFunctions.ProtectData(strPassword);
                                 }
 
-                                xmlEmailSettingsElementForNotes.InnerXml = "<Provider>" + strProvider + "</Provider><UserName>" + strUserName + "</UserName><Password>" + strPassword + "</Password><Port>" + strPort + "</Port>";
+                                xmlEmailSettingsElementForNotes.InnerXml = "<Provider>" + strProvider + "</Provider><UserName>" + CommonDataFunctions.ModifyString(strUserName) + "</UserName><Password>" + strPassword + "</Password><Port>" + strPort + "</Port>";
                                 xmlEmailSettingsElement.AppendChild(xmlEmailSettingsElementForNotes);
                                 xmlElement.AppendChild(xmlEmailSettingsElement);
                             }
