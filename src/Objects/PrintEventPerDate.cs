@@ -241,7 +241,7 @@ namespace BelreRioCalendar.Objects
                                 if (this.onGetEventHeight != null)
                                     dEventHeight = this.onGetEventHeight(Event);
 
-                                if ((dPages + dEventHeight) < TotalSize)
+                                if ((dPages + dEventHeight) < TotalSize || dPages == 0)
                                 {
                                     dPages += dEventHeight;
                                     dEventHeight = 0;

@@ -186,6 +186,10 @@ namespace BelreRio.CommonControls
 
         public void SetCurrentSelectedItem(UIElement ivc)
         {
+            while (ivc != null && !InternalChildren.Contains(ivc))
+            {
+                ivc = VisualTreeHelper.GetParent(ivc) as UIElement;
+            }
             if (ivc != null && CenterUponSelection)
             {
                 SelectedItem = InternalChildren.IndexOf(ivc);
@@ -292,6 +296,7 @@ namespace BelreRio.CommonControls
             if (_mouseDown)
             {
                 UpdateCenterElement();
+                _animateAfterRelease = true;
                 Point pointOfSelectedItem =
                     (Point)InternalChildren[SelectedItem].GetValue(ChildLocationProperty);
 
@@ -717,6 +722,10 @@ namespace BelreRio.CommonControls
 
             for (int ctr = 0; ctr < InternalChildren.Count; ctr++)
             {
+                if (InternalChildren[ctr].ReadLocalValue(ChildLocationProperty) == DependencyProperty.UnsetValue)
+                {
+                    continue;
+                }
                 double xposition = ((Point) InternalChildren[ctr].ReadLocalValue(ChildLocationProperty)).X;
 
                 if (xposition < checkIfLeft)
@@ -741,6 +750,10 @@ namespace BelreRio.CommonControls
 
             for (int ctr = 0; ctr < InternalChildren.Count; ctr++)
             {
+                if (InternalChildren[ctr].ReadLocalValue(ChildLocationProperty) == DependencyProperty.UnsetValue)
+                {
+                    continue;
+                }
                 double xposition = ((Point) InternalChildren[ctr].ReadLocalValue(ChildLocationProperty)).X;
 
                 if (xposition >= (checkIfRight + ChildSize.Width))

@@ -62,14 +62,27 @@ namespace BelreRio.Classes
             catch (PrintServerException)
             {
                 printStatus = false;
-                locPrinter.Dispose();
-                quePrinter.Dispose();
+                if (locPrinter != null)
+                {
+                    locPrinter.Dispose();
+                }
+                if (quePrinter != null)
+                {
+                    quePrinter.Dispose();
+                }
             }
             catch (Exception ex)
             {
                 ExceptionLogger.AppendToLog(ex);
-                locPrinter.Dispose();
-                quePrinter.Dispose();
+                printStatus = false;
+                if (locPrinter != null)
+                {
+                    locPrinter.Dispose();
+                }
+                if (quePrinter != null)
+                {
+                    quePrinter.Dispose();
+                }
             }
         }
 
