@@ -218,7 +218,6 @@ namespace BelreRio.CommonControl
                             //  --------------updated------current-----------
                             else if (DateFrom.Date <= tmpPrevDate.Date && DateTo.Date >= tmpPrevDate.Date)
                             {
-                                int pdays = tmpPrevDate.Date.Subtract(DateFrom.Date).Days;
                                 List<EventPerDates> EventPreList = GetEventsBetweenSpecifiedRange(DateFrom.Date, tmpPrevDate.Date.AddDays(-1));
                                 foreach (EventPerDates eventCacheobj in eventsForCurrPreNextThreeMonths)
                                 {
