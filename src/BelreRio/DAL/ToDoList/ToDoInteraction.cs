@@ -796,16 +796,16 @@ namespace BelreRio.DAL.ToDoList
                                     StreamWriter sw = null;
                                     try
                                     {
-                                        string strSmaeLetFile = CommonDataFunctions.strSmartLetPath + "\\NoteList_" +
+                                        string strSmartLetFile = CommonDataFunctions.strSmartLetPath + "\\NoteList_" +
                                                                 ToDoList.Id + ".xml";
-                                        if (!File.Exists(strSmaeLetFile))
+                                        if (!File.Exists(strSmartLetFile))
                                         {
-                                            fs = new FileStream(strSmaeLetFile, FileMode.Create);
+                                            fs = new FileStream(strSmartLetFile, FileMode.Create);
                                             sw = new StreamWriter(fs);
                                             sw.Write(CommonDataFunctions.CreateSampleDataRoot());
                                             sw.Close();
                                         }
-                                        CreateSampleDataFile(strSmaeLetFile, ToDoList, strListImageForSmartlet);
+                                        CreateSampleDataFile(strSmartLetFile, ToDoList, strListImageForSmartlet);
                                     }
                                     catch
                                     {
@@ -913,16 +913,16 @@ namespace BelreRio.DAL.ToDoList
                                     StreamWriter sw = null;
                                     try
                                     {
-                                        string strSmaeLetFile = CommonDataFunctions.strSmartLetPath + "\\NoteList_" +
+                                        string strSmartLetFile = CommonDataFunctions.strSmartLetPath + "\\NoteList_" +
                                                                 ToDoList.Id + ".xml";
-                                        if (!File.Exists(strSmaeLetFile))
+                                        if (!File.Exists(strSmartLetFile))
                                         {
-                                            fs = new FileStream(strSmaeLetFile, FileMode.Create);
+                                            fs = new FileStream(strSmartLetFile, FileMode.Create);
                                             sw = new StreamWriter(fs);
                                             sw.Write(CommonDataFunctions.CreateSampleDataRoot());
                                             sw.Close();
                                         }
-                                        CreateSampleDataFile(strSmaeLetFile, ToDoList, strListImageForSmartlet);
+                                        CreateSampleDataFile(strSmartLetFile, ToDoList, strListImageForSmartlet);
                                     }
                                     catch
                                     {
@@ -2113,8 +2113,8 @@ namespace BelreRio.DAL.ToDoList
             SaveListXMLForSmartlet(xdocSmartLetList, ToDoList, strXmlPath, strListImageFromStroke);
 
             strXmlPath = CommonDataFunctions.ListSmartLetFile;
-            XmlDocument xdocSmatLetList = common.LoadXMLFile(strXmlPath);
-            SaveListXMLForSmartlet(xdocSmatLetList, ToDoList, strXmlPath, strListImageFromStroke);
+            XmlDocument xdocListSmartLet = common.LoadXMLFile(strXmlPath);
+            SaveListXMLForSmartlet(xdocListSmartLet, ToDoList, strXmlPath, strListImageFromStroke);
 
             XmlDocument xdocList = common.LoadXMLFile(CommonDataFunctions.ListFile);
             if (xdocList != null && ToDoList != null)
