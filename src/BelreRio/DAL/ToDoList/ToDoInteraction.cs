@@ -837,7 +837,7 @@ namespace BelreRio.DAL.ToDoList
                                 LorvoVan.Common.ExceptionLogger.AppendToLog(ex);
                             }
                         }
-                        bool r = true;
+                        bool allItemsSaved = true;
 
                         int itemCount = ToDoList.ItemList.Count;
 
@@ -845,14 +845,14 @@ namespace BelreRio.DAL.ToDoList
                         {
                             for (int i = 0; i < itemCount; i++)
                             {
-                                bool r1 = SaveItem(ToDoList.ItemList[i], ToDoList.Id);
-                                if (r1 == false)
+                                bool itemSaved = SaveItem(ToDoList.ItemList[i], ToDoList.Id);
+                                if (itemSaved == false)
                                 {
-                                    r = false;
+                                    allItemsSaved = false;
                                 }
                             }
                         }
-                        if (r == true)
+                        if (allItemsSaved == true)
                         {
                             return true;
                         }
@@ -955,18 +955,18 @@ namespace BelreRio.DAL.ToDoList
                                 LorvoVan.Common.ExceptionLogger.AppendToLog(ex);
                             }
                         }
-                        bool r = true;
+                        bool allItemsSaved = true;
 
                         if (itemCount > 0)
                         {
-                            for (int i1 = 0; i1 < itemCount; i1++)
+                            for (int i = 0; i < itemCount; i++)
                             {
-                                if (!ToDoList.ItemList[i1].IsTrashed && ToDoList.ItemList[i1].Id>0)
+                                if (!ToDoList.ItemList[i].IsTrashed && ToDoList.ItemList[i].Id>0)
                                 {
-                                    bool r1 = AddItem(ToDoList.ItemList[i1], ToDoList.Id);
-                                    if (r1 == false)
+                                    bool itemSaved = AddItem(ToDoList.ItemList[i], ToDoList.Id);
+                                    if (itemSaved == false)
                                     {
-                                        r = false;
+                                        allItemsSaved = false;
                                     }
                                 }
                                 
@@ -974,7 +974,7 @@ namespace BelreRio.DAL.ToDoList
                             }
                         }
                         SaveNotesInRecentCacheFile(ToDoList);
-                        if (r == true)
+                        if (allItemsSaved == true)
                         {
                             return true;
                         }
@@ -1025,7 +1025,7 @@ namespace BelreRio.DAL.ToDoList
 
                 if (tempListNode != null)
                 {
-                    bool r = true;
+                    bool allItemsDeleted = true;
 
                     int itemCount = List.ItemList.Count;
 
@@ -1033,14 +1033,14 @@ namespace BelreRio.DAL.ToDoList
                     {
                         for (int i = 0; i < itemCount; i++)
                         {
-                            bool r1 = DeleteItem(List.ItemList[i], List.Id);
-                            if (r1 == false)
+                            bool itemDeleted = DeleteItem(List.ItemList[i], List.Id);
+                            if (itemDeleted == false)
                             {
-                                r = false;
+                                allItemsDeleted = false;
                             }
                         }
                     }
-                    if (r == true)
+                    if (allItemsDeleted == true)
                     {
                         xelemRoot.RemoveChild(tempListNode);
                         xdocList.Save(CommonDataFunctions.ListFile);
@@ -1131,7 +1131,7 @@ namespace BelreRio.DAL.ToDoList
 
                 if (tempListNodeSmartLet != null)
                 {
-                    bool r = true;
+                    bool allItemsDeleted = true;
 
                     int itemCount = List.ItemList.Count;
 
@@ -1139,16 +1139,16 @@ namespace BelreRio.DAL.ToDoList
                     {
                         for (int i = 0; i < itemCount; i++)
                         {
-                            bool r1 = DeleteItem(List.ItemList[i], List.Id);
-                            if (r1 == false)
+                            bool itemDeleted = DeleteItem(List.ItemList[i], List.Id);
+                            if (itemDeleted == false)
                             {
-                                r = false;
+                                allItemsDeleted = false;
                             }
                         }
                     }
 
 
-                    if (r == true)
+                    if (allItemsDeleted == true)
                     {
                         xelemRootSmartLet.RemoveChild(tempListNodeSmartLet);
                         xdocListSmartLet.Save(CommonDataFunctions.ListSmartLetFile);
