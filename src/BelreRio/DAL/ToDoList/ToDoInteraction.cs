@@ -472,31 +472,31 @@ namespace BelreRio.DAL.ToDoList
 
                     if (xelemItem != null)
                     {
-                        XmlElementEx elem1 = new XmlElementEx(xelemItem);
+                        XmlElementEx xelemItemEx = new XmlElementEx(xelemItem);
                         ToDoItemObject item = new ToDoItemObject();
 
                         item.Id = xelemItem.HasAttribute("Id") ?
                             Convert.ToInt32(xelemItem.GetAttribute("Id")) : 0;
 
-                        item.Title = common.CheckTagExists("Title", elem1) ?
-                            elem1.GetFirstElementByTagName("Title").InnerText != null ?
-                            elem1.GetFirstElementByTagName("Title").InnerText : string.Empty : string.Empty;
+                        item.Title = common.CheckTagExists("Title", xelemItemEx) ?
+                            xelemItemEx.GetFirstElementByTagName("Title").InnerText != null ?
+                            xelemItemEx.GetFirstElementByTagName("Title").InnerText : string.Empty : string.Empty;
 
-                        item.Author = common.CheckTagExists("Author", elem1) ?
-                            elem1.GetFirstElementByTagName("Author").InnerText != null ?
-                            Convert.ToInt32(elem1.GetFirstElementByTagName("Author").InnerText) : CommonDataFunctions.familyID : CommonDataFunctions.familyID;
+                        item.Author = common.CheckTagExists("Author", xelemItemEx) ?
+                            xelemItemEx.GetFirstElementByTagName("Author").InnerText != null ?
+                            Convert.ToInt32(xelemItemEx.GetFirstElementByTagName("Author").InnerText) : CommonDataFunctions.familyID : CommonDataFunctions.familyID;
 
-                        item.ItemCompletionStatus = common.CheckTagExists("CompletionStatus", elem1) ?
-                            elem1.GetFirstElementByTagName("CompletionStatus").InnerText != null ?
-                            Convert.ToBoolean(elem1.GetFirstElementByTagName("CompletionStatus").InnerText) : false : false;
+                        item.ItemCompletionStatus = common.CheckTagExists("CompletionStatus", xelemItemEx) ?
+                            xelemItemEx.GetFirstElementByTagName("CompletionStatus").InnerText != null ?
+                            Convert.ToBoolean(xelemItemEx.GetFirstElementByTagName("CompletionStatus").InnerText) : false : false;
 
                         StrokeCollectionConverter strokeconv = new StrokeCollectionConverter();
                         System.Windows.Ink.StrokeCollection strkCollec = new System.Windows.Ink.StrokeCollection();
 
-                        if (common.CheckTagExists("StrokeCollection", elem1) &&
-                            elem1.GetFirstElementByTagName("StrokeCollection").InnerText != null)
+                        if (common.CheckTagExists("StrokeCollection", xelemItemEx) &&
+                            xelemItemEx.GetFirstElementByTagName("StrokeCollection").InnerText != null)
                         {
-                            strkCollec = (StrokeCollection)strokeconv.ConvertFrom(elem1.GetFirstElementByTagName
+                            strkCollec = (StrokeCollection)strokeconv.ConvertFrom(xelemItemEx.GetFirstElementByTagName
                                 ("StrokeCollection").InnerText);
                             item.Strokes = strkCollec;
                         }
@@ -505,18 +505,18 @@ namespace BelreRio.DAL.ToDoList
                             item.Strokes = null;
                         }
 
-                        item.FontType = common.CheckTagExists("FontType", elem1) ?
-                            elem1.GetFirstElementByTagName("FontType").InnerText != null ?
-                            elem1.GetFirstElementByTagName("FontType").InnerText :
+                        item.FontType = common.CheckTagExists("FontType", xelemItemEx) ?
+                            xelemItemEx.GetFirstElementByTagName("FontType").InnerText != null ?
+                            xelemItemEx.GetFirstElementByTagName("FontType").InnerText :
                             UserClass._FontFamily : UserClass._FontFamily;
 
-                        item.FontColor = common.CheckTagExists("FontColor", elem1) ?
-                            elem1.GetFirstElementByTagName("FontColor").InnerText != null ?
-                            elem1.GetFirstElementByTagName("FontColor").InnerText :
+                        item.FontColor = common.CheckTagExists("FontColor", xelemItemEx) ?
+                            xelemItemEx.GetFirstElementByTagName("FontColor").InnerText != null ?
+                            xelemItemEx.GetFirstElementByTagName("FontColor").InnerText :
                             UserClass._PenColor : UserClass._PenColor;
 
-                        item.ItemHeight = common.CheckTagExists("ItemHeight", elem1) ?
-                            Convert.ToDouble(elem1.GetFirstElementByTagName("ItemHeight").InnerText) :
+                        item.ItemHeight = common.CheckTagExists("ItemHeight", xelemItemEx) ?
+                            Convert.ToDouble(xelemItemEx.GetFirstElementByTagName("ItemHeight").InnerText) :
                             62;
 
                         return item;
