@@ -1220,19 +1220,19 @@ namespace BelreRio.DAL.ToDoList
             try
             {
                 List<ToDoListObject> lstLists = new List<ToDoListObject>();
-                string ListNodes = string.Empty;
+                string strOrder = string.Empty;
                 int CountOfLists = 0;
                 if (OrderBy == ToDoListClass.OrderBy.UpdateDate)
                 {
-                    ListNodes = "@ListUpdationDate";
+                    strOrder = "@ListUpdationDate";
                 }
                 else if (OrderBy == ToDoListClass.OrderBy.PublishDate)
                 {
-                    ListNodes = "@ListCreationDate";
+                    strOrder = "@ListCreationDate";
                 }
 
                 XPathNodeIterator xpIterator = common.GetSortedList(CommonDataFunctions.ListFile,
-                    ListNodes, XmlSortOrder.Ascending, XmlDataType.Number);
+                    strOrder, XmlSortOrder.Ascending, XmlDataType.Number);
                 if (xmlToDoListDoument == null)
                 {
                     xmlToDoListDoument = new XmlDocument();
