@@ -1853,9 +1853,9 @@ namespace BelreRio.DAL.ToDoList
                     if (LstEmail != null && LstEmail.Count > 0)
                     {
                         xelem = xdocList.DocumentElement;
-                        XmlElement xelem1 = xdocList.CreateElement("List");
-                        xelem1.SetAttribute("Id", ListId.ToString());
-                        xdocList.DocumentElement.AppendChild(xelem1);
+                        XmlElement xelemList = xdocList.CreateElement("List");
+                        xelemList.SetAttribute("Id", ListId.ToString());
+                        xdocList.DocumentElement.AppendChild(xelemList);
 
                         xelem = xelem.SelectSingleNode("/DataRoot/List[@Id='" + ListId + "']") as XmlElement;
 
