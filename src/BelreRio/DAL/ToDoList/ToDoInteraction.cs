@@ -1734,7 +1734,7 @@ namespace BelreRio.DAL.ToDoList
                         for (int i = 0; i < NodeList.Count; i++)
                         {
                             EmailObject Email = new EmailObject();
-                            Email.Content = NodeList.Item(i).InnerText as object;
+                            Email.Content = NodeList.Item(i).InnerText;
                             if (NodeList.Item(i).Attributes.Count > 0 && NodeList.Item(i).Attributes[0].Value.ToLower() != "false")
                             {
                                 Email.IsSelected = true;
