@@ -807,9 +807,9 @@ namespace BelreRio.DAL.Notes
                         XmlAttribute attX = xdocNote.CreateAttribute("X");
                         attX.Value = common.ConvertPositionToString(objNote.PositionX);
                         element.SetAttributeNode(attX);
-                        XmlAttribute attT = xdocNote.CreateAttribute("Y");
-                        attT.Value = common.ConvertPositionToString(objNote.PositionY);
-                        element.SetAttributeNode(attT);
+                        XmlAttribute attY = xdocNote.CreateAttribute("Y");
+                        attY.Value = common.ConvertPositionToString(objNote.PositionY);
+                        element.SetAttributeNode(attY);
                         element.SetAttribute("NoteCreationDate", common.ConvertDateToString(objNote.NoteCreatedDate));
                         element.SetAttribute("NoteUpdationDate", common.ConvertDateToString(System.DateTime.Now));
                         string strIsSmartLetExists = string.Empty;
@@ -2135,9 +2135,9 @@ namespace BelreRio.DAL.Notes
                     XmlAttribute attX = xdocNote.CreateAttribute("X");
                     attX.Value = common.ConvertPositionToString(objNote.PositionX);
                     element.SetAttributeNode(attX);
-                    XmlAttribute attT = xdocNote.CreateAttribute("Y");
-                    attT.Value = common.ConvertPositionToString(objNote.PositionY);
-                    element.SetAttributeNode(attT);
+                    XmlAttribute attY = xdocNote.CreateAttribute("Y");
+                    attY.Value = common.ConvertPositionToString(objNote.PositionY);
+                    element.SetAttributeNode(attY);
                     element.SetAttribute("NoteCreationDate", common.ConvertDateToString(objNote.NoteCreatedDate));
                     element.SetAttribute("NoteUpdationDate", common.ConvertDateToString(System.DateTime.Now));
                     StrokeCollectionConverter StrokeConvert = new StrokeCollectionConverter();
@@ -2191,9 +2191,9 @@ namespace BelreRio.DAL.Notes
                 XmlAttribute attX = xdocNote.CreateAttribute("X");
                 attX.Value = common.ConvertPositionToString(objNote.PositionX);
                 element.SetAttributeNode(attX);
-                XmlAttribute attT = xdocNote.CreateAttribute("Y");
-                attT.Value = common.ConvertPositionToString(objNote.PositionY);
-                element.SetAttributeNode(attT);
+                XmlAttribute attY = xdocNote.CreateAttribute("Y");
+                attY.Value = common.ConvertPositionToString(objNote.PositionY);
+                element.SetAttributeNode(attY);
                 element.SetAttribute("NoteCreationDate", common.ConvertDateToString(objNote.NoteCreatedDate));
                 element.SetAttribute("NoteUpdationDate", common.ConvertDateToString(System.DateTime.Now));
                 StrokeCollectionConverter StrokeConvert = new StrokeCollectionConverter();
