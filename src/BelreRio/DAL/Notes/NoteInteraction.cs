@@ -987,11 +987,11 @@ namespace BelreRio.DAL.Notes
                         xdocNote.Save(CommonDataFunctions.NotesFile);
                         xmlNotesDocument = xdocNote;
                         XmlDocument xmlCache = common.LoadXMLFile(CommonDataFunctions.RecentCacheFile);
-                        XmlElement root1 = xmlCache.DocumentElement;
+                        XmlElement rootCache = xmlCache.DocumentElement;
                         XmlElement elem = xmlCache.DocumentElement;
-                        elem = (XmlElement)root1.SelectSingleNode("/DataRoot/User[@Id='1001']");
+                        elem = (XmlElement)rootCache.SelectSingleNode("/DataRoot/User[@Id='1001']");
                         XmlElement elemValue = xmlCache.DocumentElement;
-                        elemValue = (XmlElement)root1.SelectSingleNode("/DataRoot/User/Object[@id='" + NoteId + "'and @type='Notes']");
+                        elemValue = (XmlElement)rootCache.SelectSingleNode("/DataRoot/User/Object[@id='" + NoteId + "'and @type='Notes']");
                         if (elemValue != null)
                         {
                             elem.RemoveChild(elemValue);
@@ -1062,11 +1062,11 @@ namespace BelreRio.DAL.Notes
                         xdocNote.Save(CommonDataFunctions.NotesFile);
                         xmlNotesDocument = xdocNote;
                         XmlDocument xmlCache = common.LoadXMLFile(CommonDataFunctions.RecentCacheFile);
-                        XmlElement root1 = xmlCache.DocumentElement;
+                        XmlElement rootCache = xmlCache.DocumentElement;
                         XmlElement elem = xmlCache.DocumentElement;
-                        elem = (XmlElement)root1.SelectSingleNode("/DataRoot/User[@Id='1001']");
+                        elem = (XmlElement)rootCache.SelectSingleNode("/DataRoot/User[@Id='1001']");
                         XmlElement elemValue = xmlCache.DocumentElement;
-                        elemValue = (XmlElement)root1.SelectSingleNode("/DataRoot/User/Object[@id='" + NoteId + "'and @type='Notes']");
+                        elemValue = (XmlElement)rootCache.SelectSingleNode("/DataRoot/User/Object[@id='" + NoteId + "'and @type='Notes']");
                         if (elemValue != null)
                         {
                             elem.RemoveChild(elemValue);
