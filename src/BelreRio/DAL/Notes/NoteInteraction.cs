@@ -1833,9 +1833,9 @@ namespace BelreRio.DAL.Notes
                     XmlNode node = (XmlElement)root.SelectSingleNode("/DataRoot/Note[@Id='" + Id + "']");
                     if (node != null)
                     {
-                        XmlElement xelem1 = (XmlElement)node;
-                        XmlElementEx xelem2 = new XmlElementEx(xelem1);
-                        xelem2.GetFirstElementByTagName("NoteStrokeImage").InnerXml = CommonDataFunctions.ImageToString(Image);
+                        XmlElement elementNote = (XmlElement)node;
+                        XmlElementEx elem = new XmlElementEx(elementNote);
+                        elem.GetFirstElementByTagName("NoteStrokeImage").InnerXml = CommonDataFunctions.ImageToString(Image);
                         xdocNotes.Save(CommonDataFunctions.NotesFile);
                         xmlNotesDocument = xdocNotes;
 
