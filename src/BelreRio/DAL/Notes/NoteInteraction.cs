@@ -2251,7 +2251,7 @@ namespace BelreRio.DAL.Notes
                 if (xdocNote != null)
                 {
                     XmlElement element = xdocNote.DocumentElement;
-                    element = (XmlElement)element.SelectSingleNode("/DataRoot/Note[@Id='" + Convert.ToInt32(NoteID) + "']");
+                    element = (XmlElement)element.SelectSingleNode("/DataRoot/Note[@Id='" + NoteID + "']");
                     if (element != null)
                     {
                         XmlElementEx elem = new XmlElementEx(element);
