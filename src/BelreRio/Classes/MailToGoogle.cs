@@ -121,7 +121,7 @@ namespace BelreRio.Classes
 
                 #region			Setting the Body
 
-                if ((int)AttachmentType == 0)
+                if (AttachmentType == ObjectType.Note)
                 {
                     NoteObject objNote = (NoteObject)Attachment;
                     string strBodyNoteLine1 = (string)System.Windows.Application.Current.FindResource("MAIL_BodyNoteLine1");
