@@ -50,8 +50,8 @@ namespace BelreRio.Classes
         {
             try
             {
-                UserInteraction objBelreRioBLL = UserInteraction.Instance;
-                UserObject objUserObject = objBelreRioBLL.GetUserDetails(CommonDataFunctions.familyID);
+                UserInteraction objUserInteraction = UserInteraction.Instance;
+                UserObject objUserObject = objUserInteraction.GetUserDetails(CommonDataFunctions.familyID);
 
                 #region Variables
                 string strSender = string.Empty;
