@@ -461,22 +461,22 @@ namespace BelreRio.DAL.Common
             switch (FontSource.ToLower())
             {
                 case "/resources/fonts/#arial":
-                    LineHeight = (double)60.0;
+                    LineHeight = 60.0;
                     break;
                 case "/resources/fonts/#futura-condensed-normal":
-                    LineHeight = (double)60.0;
+                    LineHeight = 60.0;
                     break;
                 case "/resources/fonts/#segoe script":
-                    LineHeight = (double)60.0;
+                    LineHeight = 60.0;
                     break;
                 case "/resources/fonts/#pmingliu":
-                    LineHeight = (double)60.0;
+                    LineHeight = 60.0;
                     break;
                 case "/resources/fonts/#simsun":
-                    LineHeight = (double)60.0;
+                    LineHeight = 60.0;
                     break;
                 default:
-                    LineHeight = (double)60.0;
+                    LineHeight = 60.0;
                     break;
             }
             return LineHeight;
@@ -816,7 +816,7 @@ namespace BelreRio.DAL.Common
                                 }
                                 else
                                 {
-                                    Version v1 = new Version(XmlDoc.DocumentElement.GetAttribute("AppVersion").ToString());
+                                    Version v1 = new Version(XmlDoc.DocumentElement.GetAttribute("AppVersion"));
                                     v2 = v1;
                                     if (v1 != ApplicationAssemblyVersion)
                                     {
@@ -1013,7 +1013,7 @@ namespace BelreRio.DAL.Common
                 DateTime splitTime = Convert.ToDateTime(strTime);
 
 
-                dt = Convert.ToDateTime(new DateTime(splitDate.Year, splitDate.Month, splitDate.Day, splitTime.Hour, splitTime.Minute, splitTime.Second, splitTime.Millisecond));
+                dt = new DateTime(splitDate.Year, splitDate.Month, splitDate.Day, splitTime.Hour, splitTime.Minute, splitTime.Second, splitTime.Millisecond);
             }
             catch (Exception)
             {
@@ -1053,7 +1053,7 @@ namespace BelreRio.DAL.Common
                 DateTime splitTime = Convert.ToDateTime(strTime);
 
                 int year = DateTimeFormatInfo.CurrentInfo.Calendar.GetYear(splitDate);
-                dt = Convert.ToDateTime(new DateTime(year, splitDate.Month, splitDate.Day, splitTime.Hour, splitTime.Minute, splitTime.Second, splitTime.Millisecond));
+                dt = new DateTime(year, splitDate.Month, splitDate.Day, splitTime.Hour, splitTime.Minute, splitTime.Second, splitTime.Millisecond);
             }
             catch (Exception)
             {
@@ -1126,7 +1126,7 @@ namespace BelreRio.DAL.Common
             }
             DateTime dt = Convert.ToDateTime(LastDatePresent, new CultureInfo("en-US"));
 
-            return Convert.ToDateTime(dt);
+            return dt;
         }
 
         /// <summary>
@@ -1151,7 +1151,7 @@ namespace BelreRio.DAL.Common
 
             DateTime dt = Convert.ToDateTime(LastDatePresent, new CultureInfo("en-US"));
 
-            return Convert.ToDateTime(dt);
+            return dt;
         }
 
         /// <summary>
