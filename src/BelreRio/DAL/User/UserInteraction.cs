@@ -206,7 +206,7 @@ namespace BelreRio.DAL.User
 
                         objUser.IsSameAsInternetCalendar = false;
 
-                        if (CalendarSettings.GetAttribute("isSameAsCal") != null && Convert.ToString(CalendarSettings.GetAttribute("isSameAsCal")) != string.Empty)
+                        if (CalendarSettings.GetAttribute("isSameAsCal") != null && CalendarSettings.GetAttribute("isSameAsCal") != string.Empty)
                         {
                             objUser.IsSameAsInternetCalendar = Convert.ToBoolean(CalendarSettings.GetAttribute("isSameAsCal"));
                         }
@@ -249,14 +249,14 @@ namespace BelreRio.DAL.User
 
                                         objUser.IsCalEmailSettingEnable = true;
 
-                                        if (xmlElement.GetAttribute("isCalSettingEnable") != null && Convert.ToString(xmlElement.GetAttribute("isCalSettingEnable")) != string.Empty)
+                                        if (xmlElement.GetAttribute("isCalSettingEnable") != null && xmlElement.GetAttribute("isCalSettingEnable") != string.Empty)
                                         {
                                             objUser.IsCalEmailSettingEnable = Convert.ToBoolean(xmlElement.GetAttribute("isCalSettingEnable"));
                                         }
 
                                         objUser.IsCalSSLEnable = true;
 
-                                        if (xmlElement.GetAttribute("isCalSSLEnable") != null && Convert.ToString(xmlElement.GetAttribute("isCalSSLEnable")) != string.Empty)
+                                        if (xmlElement.GetAttribute("isCalSSLEnable") != null && xmlElement.GetAttribute("isCalSSLEnable") != string.Empty)
                                         {
                                             objUser.IsCalSSLEnable = Convert.ToBoolean(xmlElement.GetAttribute("isCalSSLEnable"));
                                         }
@@ -276,21 +276,21 @@ namespace BelreRio.DAL.User
 
                                         objUser.IsSameAsCalendarSetting = false;
 
-                                        if (xmlElement.GetAttribute("isSameAsCalendar") != null && Convert.ToString(xmlElement.GetAttribute("isSameAsCalendar")) != string.Empty)
+                                        if (xmlElement.GetAttribute("isSameAsCalendar") != null && xmlElement.GetAttribute("isSameAsCalendar") != string.Empty)
                                         {
                                             objUser.IsSameAsCalendarSetting = Convert.ToBoolean(xmlElement.GetAttribute("isSameAsCalendar"));
                                         }
 
                                         objUser.IsNotesEmailSettingEnable = true;
 
-                                        if (xmlElement.GetAttribute("isEmailSettingEnable") != null && Convert.ToString(xmlElement.GetAttribute("isEmailSettingEnable")) != string.Empty)
+                                        if (xmlElement.GetAttribute("isEmailSettingEnable") != null && xmlElement.GetAttribute("isEmailSettingEnable") != string.Empty)
                                         {
                                             objUser.IsNotesEmailSettingEnable = Convert.ToBoolean(xmlElement.GetAttribute("isEmailSettingEnable"));
                                         }
 
                                         objUser.IsSSLEnable = true;
 
-                                        if (xmlElement.GetAttribute("isSSLEnable") != null && Convert.ToString(xmlElement.GetAttribute("isSSLEnable")) != string.Empty)
+                                        if (xmlElement.GetAttribute("isSSLEnable") != null && xmlElement.GetAttribute("isSSLEnable") != string.Empty)
                                         {
                                             objUser.IsSSLEnable = Convert.ToBoolean(xmlElement.GetAttribute("isSSLEnable"));
                                         }
