@@ -149,7 +149,7 @@ namespace BelreRio.CommonControls
                     string ContextValue = string.Empty;
                     if (!string.IsNullOrEmpty(rootElement.GetAttribute("Context")))
                     {
-                        ContextValue = rootElement.GetAttribute("Context").ToString();
+                        ContextValue = rootElement.GetAttribute("Context");
                     }
                     if (!string.IsNullOrEmpty(ContextValue))
                     {
@@ -191,7 +191,7 @@ namespace BelreRio.CommonControls
                                     NotesListRootElement = (XmlElement)NotesListRootElement.SelectSingleNode("/DataRoot/Collection/List");
                                     if (!string.IsNullOrEmpty(NotesListRootElement.GetAttribute("Id")))
                                     {
-                                        NoteId = NotesListRootElement.GetAttribute("Id").ToString();
+                                        NoteId = NotesListRootElement.GetAttribute("Id");
                                         strNoteType = "List";
                                     }
                                 }
@@ -211,7 +211,7 @@ namespace BelreRio.CommonControls
 
                                     if (!string.IsNullOrEmpty(SingleNoteElement.GetAttribute("Id")))
                                     {
-                                        NoteId = SingleNoteElement.GetAttribute("Id").ToString();
+                                        NoteId = SingleNoteElement.GetAttribute("Id");
                                         strNoteType = "StationeryNote";
                                         strNoteState = NotesStateElement.InnerXml;
                                     }
