@@ -807,7 +807,7 @@ namespace BelreRio.DAL.Common
                             //Sets attribute if does not exists
                             if (XmlDoc != null && XmlDoc.DocumentElement != null)
                             {
-                                Version v2 = ApplicationAssemblyVersion;
+                                Version dataVersion = ApplicationAssemblyVersion;
                                 if (!XmlDoc.DocumentElement.HasAttribute("AppVersion"))
                                 {
                                     XmlAttribute appVersionAttribute = XmlDoc.CreateAttribute("AppVersion");
@@ -816,16 +816,16 @@ namespace BelreRio.DAL.Common
                                 }
                                 else
                                 {
-                                    Version v1 = new Version(XmlDoc.DocumentElement.GetAttribute("AppVersion"));
-                                    v2 = v1;
-                                    if (v1 != ApplicationAssemblyVersion)
+                                    Version fileVersion = new Version(XmlDoc.DocumentElement.GetAttribute("AppVersion"));
+                                    dataVersion = fileVersion;
+                                    if (fileVersion != ApplicationAssemblyVersion)
                                     {
                                         XmlDoc.DocumentElement.SetAttribute("AppVersion", ApplicationAssemblyVersion.ToString());
                                     }
                                 }
 
 
-                                if (v2.Major < 3)
+                                if (dataVersion.Major < 3)
                                 {
                                     BelreRio.CommonControls.Common.IsRemoveImageStroke = true;
                                 }
