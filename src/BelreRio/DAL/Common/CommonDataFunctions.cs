@@ -1395,12 +1395,12 @@ namespace BelreRio.DAL.Common
                 int Counter = xlstUserNameNodes.Count;
                 if (Counter > 0)
                 {
-                    for (int index1 = 0; index1 < Counter; index1++)
+                    for (int index = 0; index < Counter; index++)
                     {
-                        XmlElement xp11 = (XmlElement)xlstUserNameNodes.Item(index1);
-                        if (xp11.GetElementsByTagName("UserName").Item(0).InnerText == "Everyone")
+                        XmlElement xleUser = (XmlElement)xlstUserNameNodes.Item(index);
+                        if (xleUser.GetElementsByTagName("UserName").Item(0).InnerText == "Everyone")
                         {
-                            ID = Convert.ToInt32(xp11.GetAttribute("Id"));
+                            ID = Convert.ToInt32(xleUser.GetAttribute("Id"));
                             break;
                         }
                     }
