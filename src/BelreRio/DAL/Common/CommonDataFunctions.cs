@@ -394,8 +394,7 @@ namespace BelreRio.DAL.Common
 
         public static ImageSource GetNoteImageSource(Uri ImagePath)
         {
-            BitmapImage objBitmapImage = new BitmapImage(ImagePath);
-            return objBitmapImage;
+            return new BitmapImage(ImagePath);
         }
         #endregion
 
@@ -583,9 +582,7 @@ namespace BelreRio.DAL.Common
                 TimeHoursMinutes = (int)time.TotalSeconds < 1 ? new StringBuilder().Append("0").Append(" ").Append(Sec).ToString() : new StringBuilder().Append(((int)time.TotalSeconds).ToString()).Append(" ").Append(Sec).ToString();
             }
 
-            String strOutput = start + TimeHoursMinutes;
-
-            return strOutput;
+            return start + TimeHoursMinutes;
         }
 
         #endregion
@@ -885,8 +882,7 @@ namespace BelreRio.DAL.Common
         {
             if (xeleNode != null)
             {
-                XmlElementEx xeleChildNode = xeleNode;
-                return xeleChildNode.CheckTagExists(TagName);
+                return xeleNode.CheckTagExists(TagName);
             }
             return xeleNode.CheckTagExists(TagName);
         }
@@ -901,8 +897,7 @@ namespace BelreRio.DAL.Common
         {
             if (xeleNode != null)
             {
-                XmlElementEx xeleChildNode = xeleNode;
-                return xeleChildNode.CheckTagExists(TagName);
+                return xeleNode.CheckTagExists(TagName);
             }
             return xeleNode.CheckTagExists(TagName);
         }
@@ -918,10 +913,8 @@ namespace BelreRio.DAL.Common
             XmlDocument XmlDoc = LoadXMLFile(strXMLFileName);
             if (XmlDoc != null)
             {
-                XmlNodeList nlist;
                 XmlElement Root = XmlDoc.DocumentElement;
-                nlist = Root.SelectNodes(strNodePath);
-                return nlist;
+                return Root.SelectNodes(strNodePath);
             }
             return null;
 
@@ -968,8 +961,7 @@ namespace BelreRio.DAL.Common
         /// <returns>DateTime</returns>
         public static DateTime ConvertToDate(string Date)
         {
-            DateTime dt = DateTime.Parse(Date, new CultureInfo("en-US"));
-            return dt;
+            return DateTime.Parse(Date, new CultureInfo("en-US"));
         }
 
         /// <summary>
@@ -979,8 +971,7 @@ namespace BelreRio.DAL.Common
         /// <returns>String converted Date.</returns>
         public string ConvertDateToString(DateTime Date)
         {
-            string dt = Date.ToString(_strDateFormat);
-            return dt;
+            return Date.ToString(_strDateFormat);
         }
 
         /// <summary>
@@ -1124,9 +1115,7 @@ namespace BelreRio.DAL.Common
                     break;
                 }
             }
-            DateTime dt = Convert.ToDateTime(LastDatePresent, new CultureInfo("en-US"));
-
-            return dt;
+            return Convert.ToDateTime(LastDatePresent, new CultureInfo("en-US"));
         }
 
         /// <summary>
@@ -1149,9 +1138,7 @@ namespace BelreRio.DAL.Common
                 }
             }
 
-            DateTime dt = Convert.ToDateTime(LastDatePresent, new CultureInfo("en-US"));
-
-            return dt;
+            return Convert.ToDateTime(LastDatePresent, new CultureInfo("en-US"));
         }
 
         /// <summary>
@@ -1268,8 +1255,7 @@ namespace BelreRio.DAL.Common
             if (SortExpression != string.Empty)
                 XPathExpr.AddSort(SortExpression, SortOrder, XmlCaseOrder.None, "", DataType);
 
-            XPathNodeIterator List = XNav.Select(XPathExpr);
-            return List;
+            return XNav.Select(XPathExpr);
         }
 
         /// <summary>
