@@ -40,9 +40,7 @@ namespace BelreRio.Classes
         {
             try
             {
-                bool bAddUser = objUserInteraction.AddUser(objUser);
-
-                return bAddUser;
+                return objUserInteraction.AddUser(objUser);
             }
             catch (Exception ex)
             {
@@ -60,10 +58,7 @@ namespace BelreRio.Classes
         {
             try
             {
-                UserObject objUser = new UserObject();
-                objUser = objUserInteraction.GetUserDetails(UserId);
-
-                return objUser;
+                return objUserInteraction.GetUserDetails(UserId);
             }
             catch (Exception ex)
             {
@@ -76,9 +71,7 @@ namespace BelreRio.Classes
         {
             try
             {
-                bool bUpdate = objUserInteraction.UpdateUserDetails(User);
-
-                return bUpdate;
+                return objUserInteraction.UpdateUserDetails(User);
             }
             catch (Exception ex)
             {
@@ -142,8 +135,7 @@ namespace BelreRio.Classes
         {
             try
             {
-                bool bSaveEmailSettings = objUserInteraction.SaveUserEmailSettings(boolUseCalendarSettings, strUserName, strPassword, strProvider, strPort, boolIsSSLEnable);
-                return bSaveEmailSettings;
+                return objUserInteraction.SaveUserEmailSettings(boolUseCalendarSettings, strUserName, strPassword, strProvider, strPort, boolIsSSLEnable);
             }
             catch (Exception ex)
             {
@@ -156,8 +148,7 @@ namespace BelreRio.Classes
         {
             try
             {
-                bool bEnableNotes = objUserInteraction.SetEnableFieldForNotes(IsEnabled);                
-                return bEnableNotes;
+                return objUserInteraction.SetEnableFieldForNotes(IsEnabled);
             }
             catch (Exception ex)
             {
