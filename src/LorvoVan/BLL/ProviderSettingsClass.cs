@@ -13,9 +13,7 @@ namespace LorvoVan.BLL
         {
             try
             {
-                List<ProviderSettingsObject> list = new List<ProviderSettingsObject>();
-                list = objUser.GetProviderSettings();
-                return list;
+                return objUser.GetProviderSettings();
             }
             catch (Exception ex)
             {
@@ -28,8 +26,7 @@ namespace LorvoVan.BLL
         {
             try
             {
-                bool IsSave = objUser.UpdateProviderSetting(Id, IsSynchEnable);
-                return IsSave;
+                return objUser.UpdateProviderSetting(Id, IsSynchEnable);
             }
             catch (Exception ex)
             {
