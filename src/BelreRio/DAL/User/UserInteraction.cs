@@ -398,8 +398,7 @@ namespace BelreRio.DAL.User
                     }
                     else
                     {
-                        bool value = AddUser(User);
-                        return value;
+                        return AddUser(User);
                     }
                 }
                 else
