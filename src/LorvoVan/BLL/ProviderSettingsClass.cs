@@ -7,13 +7,13 @@ namespace LorvoVan.BLL
 {
     public class ProviderSettingsClass
     {
-        UserInteraction objUser = UserInteraction.Instance;
+        UserInteraction objUserInteraction = UserInteraction.Instance;
 
         public List<ProviderSettingsObject> GetProviderSettings()
         {
             try
             {
-                return objUser.GetProviderSettings();
+                return objUserInteraction.GetProviderSettings();
             }
             catch (Exception ex)
             {
@@ -26,7 +26,7 @@ namespace LorvoVan.BLL
         {
             try
             {
-                return objUser.UpdateProviderSetting(Id, IsSynchEnable);
+                return objUserInteraction.UpdateProviderSetting(Id, IsSynchEnable);
             }
             catch (Exception ex)
             {
