@@ -920,7 +920,7 @@ namespace BelreRio.CommonControls
                         CommonDataFunctions.CreateExternalResourceImagesForSmartlet(FileResource, ExternalResourcePath);
                     }
                 }
-                //Added For List Smartlet
+                //List Smartlet image
                 ExternalResourcePath = CommonDataFunctions.strSmartLetNotesPath + "\\SmartletResources\\Images\\draggingLines.png";
                 if (!File.Exists(ExternalResourcePath))
                 {
