@@ -621,7 +621,7 @@ namespace BelreRio.DAL.Calendar
                                     xmlElementEx.GetFirstElementByTagName("EventDateFrom").InnerText = repeatStart.ToString("yyyy-MM-dd") + " " + eventObj.Time_From;
                                     xmlElementEx.GetFirstElementByTagName("EventDateTo").InnerText = repeatEnd.ToString("yyyy-MM-dd") + " " + eventObj.Time_To;
 
-                                    //// modified for weekly & daily issue 49897
+                                    //// For a range longer than a week, add only one copy: step past the end date.
                                     if ((EndDate.Subtract(StartDate).Days) > 8)
                                     {
                                         try
@@ -779,7 +779,6 @@ namespace BelreRio.DAL.Calendar
                     DateTime originalstartDate = System.Convert.ToDateTime(eventObj.Date_From.ToString("yyyy-MM-dd") + " " + eventObj.Time_From);
                     DateTime repeatEnd = System.Convert.ToDateTime(eventObj.Date_To.ToString("yyyy-MM-dd") + " " + eventObj.Time_To);
 
-                    //// Changes starts                    
                     int intOffset = 0;
                     DateTime repeatStart = originalstartDate;
 
@@ -819,7 +818,7 @@ namespace BelreRio.DAL.Calendar
                             xmlElementEx.GetFirstElementByTagName("EventDateFrom").InnerText = repeatStart.ToString("yyyy-MM-dd") + " " + eventObj.Time_From;
                             xmlElementEx.GetFirstElementByTagName("EventDateTo").InnerText = repeatEnd.ToString("yyyy-MM-dd") + " " + eventObj.Time_To;
 
-                            //// this has been changed to true and added the critical if -- orginally false which leaves out all the daily events
+                            //// Daily events are always added, unless the range is longer than a week and the event starts inside it.
                             RemoveEvent = true;
                             if ((EndDate.Subtract(StartDate).Days) > 8 && (originalstartDate >= StartDate && originalstartDate <= EndDate))
                             {
@@ -1075,7 +1074,6 @@ namespace BelreRio.DAL.Calendar
                             break;
                     }
 
-                    //// Changes end.
                     //// Switch case ends.
                     if (RemoveEvent)
                     {
@@ -4125,7 +4123,6 @@ namespace BelreRio.DAL.Calendar
                         DateTime originalstartDate = System.Convert.ToDateTime(eventObj.Date_From.ToString("yyyy-MM-dd") + " " + eventObj.Time_From);
                         DateTime repeatEnd = System.Convert.ToDateTime(eventObj.Date_To.ToString("yyyy-MM-dd") + " " + eventObj.Time_To);
 
-                        //// Changes starts                    
                         int intOffset = 0;
                         DateTime repeatStart = originalstartDate;
 
@@ -4158,7 +4155,7 @@ namespace BelreRio.DAL.Calendar
                                 xmlElementEx.GetFirstElementByTagName("EventDateFrom").InnerText = repeatStart.ToString("yyyy-MM-dd") + " " + eventObj.Time_From;
                                 xmlElementEx.GetFirstElementByTagName("EventDateTo").InnerText = repeatEnd.ToString("yyyy-MM-dd") + " " + eventObj.Time_To;
 
-                                //// this has been changed to true and added the critical if -- orginally false which leaves out all the daily events
+                                //// Daily events are always added, unless the range is longer than a week and the event starts inside it.
                                 RemoveEvent = true;
                                 if ((EndDate.Subtract(StartDate).Days) > 8 && (originalstartDate >= StartDate && originalstartDate <= EndDate))
                                 {
@@ -4413,7 +4410,6 @@ namespace BelreRio.DAL.Calendar
                                 break;
                         }
 
-                        //// Changes end.
                         //// Switch case ends.
                         if (RemoveEvent)
                         {
@@ -4436,7 +4432,7 @@ namespace BelreRio.DAL.Calendar
                                         xmlElementEx.GetFirstElementByTagName("EventDateFrom").InnerText = repeatStart.ToString("yyyy-MM-dd") + " " + eventObj.Time_From;
                                         xmlElementEx.GetFirstElementByTagName("EventDateTo").InnerText = repeatEnd.ToString("yyyy-MM-dd") + " " + eventObj.Time_To;
 
-                                        //// modified for weekly & daily issue 49897
+                                        //// For a range longer than a week, add only one copy: step past the end date.
                                         if ((EndDate.Subtract(StartDate).Days) > 8)
                                         {
                                             try
