@@ -313,7 +313,7 @@ namespace BelreRio.DAL.Calendar
                     XmlElement xmlElement = (XmlElement)xdocRepeatList.Item(count);
                     XmlElementEx xmlElementEx = new XmlElementEx(xmlElement);
 
-                    bool RemoveEvent = false;
+                    bool AddRepeatedEvent = false;
 
                     EventObject eventObj = this.objFormatConversion.FetchEventFromNode(xdocRepeatList.Item(count));
 
@@ -329,7 +329,7 @@ namespace BelreRio.DAL.Calendar
                             //// If the event start date is less than or equal to current date then advance day by 1.
                             if (originalstartDate <= StartDate)
                             {
-                                RemoveEvent = true;
+                                AddRepeatedEvent = true;
                             }
 
                             intOffset = StartDate.Date.Subtract(originalstartDate.Date).Days;
@@ -349,17 +349,17 @@ namespace BelreRio.DAL.Calendar
                             xmlElementEx.GetFirstElementByTagName("EventDateTo").InnerText = repeatEnd.ToString("yyyy-MM-dd") + " " + eventObj.Time_To;
 
                             //// critical if
-                            RemoveEvent = true;
+                            AddRepeatedEvent = true;
                             if ((EndDate.Subtract(StartDate).Days) > 8 && (originalstartDate >= StartDate && originalstartDate <= EndDate))
                             {
-                                RemoveEvent = false;
+                                AddRepeatedEvent = false;
                             }
 
                             break;
                         case EventObject.Repetition.WEEKLY:
                             if (originalstartDate.Date <= StartDate && originalEndDate.Date >= EndDate.AddMinutes(1))
                             {
-                                RemoveEvent = false;
+                                AddRepeatedEvent = false;
                             }
                             else
                             {
@@ -404,17 +404,17 @@ namespace BelreRio.DAL.Calendar
 
                                 if ((repeatStart.Date <= EndDate.Date && repeatStart.Date >= StartDate.Date) || (repeatEnd.Date <= EndDate.Date && repeatEnd.Date >= StartDate.Date))
                                 {
-                                    RemoveEvent = true;
+                                    AddRepeatedEvent = true;
                                 }
 
                                 if (repeatStart.Date <= StartDate.Date && repeatEnd.Date >= EndDate.Date)
                                 {
-                                    RemoveEvent = true;
+                                    AddRepeatedEvent = true;
                                 }
 
                                 if (repeatEnd <= StartDate.Date && originalstartDate != originalEndDate)
                                 {
-                                    RemoveEvent = false;
+                                    AddRepeatedEvent = false;
                                 }
 
                                 //// critical
@@ -423,10 +423,10 @@ namespace BelreRio.DAL.Calendar
                                     if ((originalstartDate.Date >= StartDate && originalstartDate.Date <= EndDate) ||
                                         (originalEndDate > StartDate && originalEndDate < EndDate))
                                     {
-                                        RemoveEvent = false;
+                                        AddRepeatedEvent = false;
                                         if (eventObj.IsAllDay && originalEndDate.Date == StartDate && originalEndDate.Date <= EndDate)
                                         {
-                                            RemoveEvent = true;
+                                            AddRepeatedEvent = true;
                                         }
                                     }
                                 }
@@ -437,7 +437,7 @@ namespace BelreRio.DAL.Calendar
 
                             if (originalstartDate <= StartDate && originalEndDate >= EndDate.AddMinutes(1))
                             {
-                                RemoveEvent = false;
+                                AddRepeatedEvent = false;
                             }
                             else
                             {
@@ -517,20 +517,20 @@ namespace BelreRio.DAL.Calendar
 
                                 if ((repeatStart.Date <= EndDate.Date && repeatStart.Date >= StartDate.Date) || (repeatEnd.Date <= EndDate.Date && repeatEnd.Date >= StartDate.Date))
                                 {
-                                    RemoveEvent = true;
+                                    AddRepeatedEvent = true;
                                 }
 
                                 if (repeatStart.Date <= StartDate.Date && repeatEnd.Date >= EndDate.Date)
                                 {
-                                    RemoveEvent = true;
+                                    AddRepeatedEvent = true;
                                 }
 
                                 if (repeatEnd <= StartDate.Date && originalstartDate != originalEndDate)
                                 {
-                                    RemoveEvent = false;
+                                    AddRepeatedEvent = false;
                                     if (eventObj.IsAllDay && repeatEnd.Date == StartDate)
                                     {
-                                        RemoveEvent = true;
+                                        AddRepeatedEvent = true;
                                     }
                                 }
 
@@ -542,7 +542,7 @@ namespace BelreRio.DAL.Calendar
                         case EventObject.Repetition.YEARLY:
                             if (eventObj.Date_From <= StartDate && eventObj.Date_To >= EndDate.AddMinutes(1))
                             {
-                                RemoveEvent = false;
+                                AddRepeatedEvent = false;
                             }
                             else
                             {
@@ -583,24 +583,24 @@ namespace BelreRio.DAL.Calendar
 
                                 if ((repeatStart.Date <= EndDate.Date && repeatStart.Date >= StartDate.Date) || (repeatEnd.Date <= EndDate.Date && repeatEnd.Date >= StartDate.Date))
                                 {
-                                    RemoveEvent = true;
+                                    AddRepeatedEvent = true;
                                 }
 
                                 if (repeatStart.Date <= StartDate.Date && repeatEnd.Date >= EndDate.Date)
                                 {
-                                    RemoveEvent = true;
+                                    AddRepeatedEvent = true;
                                 }
 
                                 if (repeatEnd == StartDate.Date && originalstartDate != originalEndDate)
                                 {
-                                    RemoveEvent = false;
+                                    AddRepeatedEvent = false;
                                 }
                             }
 
                             break;
                     }
 
-                    if (RemoveEvent)
+                    if (AddRepeatedEvent)
                     {
                         DateTime currentStartDate = StartDate;
                         int tempOffset = intOffset;
@@ -773,7 +773,7 @@ namespace BelreRio.DAL.Calendar
                     XmlElement xmlElement = (XmlElement)xdocRepeatList.Item(count);
                     XmlElementEx xmlElementEx = new XmlElementEx(xmlElement);
 
-                    bool RemoveEvent = false;
+                    bool AddRepeatedEvent = false;
 
                     EventObject eventObj = this.objFormatConversion.FetchEventFromNode(xdocRepeatList.Item(count));
                     DateTime originalstartDate = System.Convert.ToDateTime(eventObj.Date_From.ToString("yyyy-MM-dd") + " " + eventObj.Time_From);
@@ -792,7 +792,7 @@ namespace BelreRio.DAL.Calendar
                             //// If the event start date is less than or equal to current date then advance day by 1.
                             if (originalstartDate <= StartDate)
                             {
-                                RemoveEvent = true;
+                                AddRepeatedEvent = true;
                             }
 
                             intOffset = StartDate.Date.Subtract(originalstartDate.Date).Days;
@@ -819,10 +819,10 @@ namespace BelreRio.DAL.Calendar
                             xmlElementEx.GetFirstElementByTagName("EventDateTo").InnerText = repeatEnd.ToString("yyyy-MM-dd") + " " + eventObj.Time_To;
 
                             //// Daily events are always added, unless the range is longer than a week and the event starts inside it.
-                            RemoveEvent = true;
+                            AddRepeatedEvent = true;
                             if ((EndDate.Subtract(StartDate).Days) > 8 && (originalstartDate >= StartDate && originalstartDate <= EndDate))
                             {
-                                RemoveEvent = false;
+                                AddRepeatedEvent = false;
                             }
 
                             break;
@@ -831,7 +831,7 @@ namespace BelreRio.DAL.Calendar
 
                             if (originalstartDate.Date <= StartDate && originalEndDate.Date >= EndDate)
                             {
-                                RemoveEvent = false;
+                                AddRepeatedEvent = false;
                             }
                             else
                             {
@@ -875,17 +875,17 @@ namespace BelreRio.DAL.Calendar
 
                                 if ((repeatStart.Date <= EndDate.Date && repeatStart.Date >= StartDate.Date) || (repeatEnd.Date <= EndDate.Date && repeatEnd.Date >= StartDate.Date))
                                 {
-                                    RemoveEvent = true;
+                                    AddRepeatedEvent = true;
                                 }
 
                                 if (repeatStart.Date <= StartDate.Date && repeatEnd.Date >= EndDate.Date)
                                 {
-                                    RemoveEvent = true;
+                                    AddRepeatedEvent = true;
                                 }
 
                                 if (repeatEnd <= StartDate.Date && originalstartDate != originalEndDate)
                                 {
-                                    RemoveEvent = false;
+                                    AddRepeatedEvent = false;
                                 }
 
                                 if ((EndDate.Subtract(StartDate).Days) > 8)
@@ -893,10 +893,10 @@ namespace BelreRio.DAL.Calendar
                                     if ((originalstartDate.Date >= StartDate && originalstartDate.Date <= EndDate) ||
                                         (originalEndDate > StartDate && originalEndDate < EndDate))
                                     {
-                                        RemoveEvent = false;
+                                        AddRepeatedEvent = false;
                                         if (eventObj.IsAllDay && originalEndDate.Date == StartDate && originalEndDate.Date <= EndDate)
                                         {
-                                            RemoveEvent = true;
+                                            AddRepeatedEvent = true;
                                         }
                                     }
                                 }
@@ -908,7 +908,7 @@ namespace BelreRio.DAL.Calendar
 
                             if (originalstartDate <= StartDate && originalEndDate >= EndDate)
                             {
-                                RemoveEvent = false;
+                                AddRepeatedEvent = false;
                             }
                             else
                             {
@@ -989,20 +989,20 @@ namespace BelreRio.DAL.Calendar
 
                                 if ((repeatStart.Date <= EndDate.Date && repeatStart.Date >= StartDate.Date) || (repeatEnd.Date <= EndDate.Date && repeatEnd.Date >= StartDate.Date))
                                 {
-                                    RemoveEvent = true;
+                                    AddRepeatedEvent = true;
                                 }
 
                                 if (repeatStart.Date <= StartDate.Date && repeatEnd.Date >= EndDate.Date)
                                 {
-                                    RemoveEvent = true;
+                                    AddRepeatedEvent = true;
                                 }
 
                                 if (repeatEnd <= StartDate.Date && originalstartDate != originalEndDate)
                                 {
-                                    RemoveEvent = false;
+                                    AddRepeatedEvent = false;
                                     if (eventObj.IsAllDay && repeatEnd.Date == StartDate)
                                     {
-                                        RemoveEvent = true;
+                                        AddRepeatedEvent = true;
                                     }
                                 }
 
@@ -1016,7 +1016,7 @@ namespace BelreRio.DAL.Calendar
 
                             if (eventObj.Date_From <= StartDate && eventObj.Date_To >= EndDate)
                             {
-                                RemoveEvent = false;
+                                AddRepeatedEvent = false;
                             }
                             else
                             {
@@ -1057,17 +1057,17 @@ namespace BelreRio.DAL.Calendar
 
                                 if ((repeatStart.Date <= EndDate.Date && repeatStart.Date >= StartDate.Date) || (repeatEnd.Date <= EndDate.Date && repeatEnd.Date >= StartDate.Date))
                                 {
-                                    RemoveEvent = true;
+                                    AddRepeatedEvent = true;
                                 }
 
                                 if (repeatStart.Date <= StartDate.Date && repeatEnd.Date >= EndDate.Date)
                                 {
-                                    RemoveEvent = true;
+                                    AddRepeatedEvent = true;
                                 }
 
                                 if (repeatEnd == StartDate.Date && originalstartDate != originalEndDate)
                                 {
-                                    RemoveEvent = false;
+                                    AddRepeatedEvent = false;
                                 }
                             }
 
@@ -1075,7 +1075,7 @@ namespace BelreRio.DAL.Calendar
                     }
 
                     //// Switch case ends.
-                    if (RemoveEvent)
+                    if (AddRepeatedEvent)
                     {
                         bool addItem = true;
                         XmlNodeList xdocRepeatPortionList = result.SelectNodes("/DataRoot/Event");
@@ -4117,7 +4117,7 @@ namespace BelreRio.DAL.Calendar
                         XmlElement xmlElement = (XmlElement)xdocRepeatList.Item(count);
                         XmlElementEx xmlElementEx = new XmlElementEx(xmlElement);
 
-                        bool RemoveEvent = false;
+                        bool AddRepeatedEvent = false;
 
                         EventObject eventObj = this.objFormatConversion.FetchEventFromNode(xdocRepeatList.Item(count));
                         DateTime originalstartDate = System.Convert.ToDateTime(eventObj.Date_From.ToString("yyyy-MM-dd") + " " + eventObj.Time_From);
@@ -4136,7 +4136,7 @@ namespace BelreRio.DAL.Calendar
                                 //// If the event start date is less than or equal to current date then advance day by 1.
                                 if (originalstartDate <= StartDate)
                                 {
-                                    RemoveEvent = true;
+                                    AddRepeatedEvent = true;
                                 }
 
                                 intOffset = StartDate.Date.Subtract(originalstartDate.Date).Days;
@@ -4156,10 +4156,10 @@ namespace BelreRio.DAL.Calendar
                                 xmlElementEx.GetFirstElementByTagName("EventDateTo").InnerText = repeatEnd.ToString("yyyy-MM-dd") + " " + eventObj.Time_To;
 
                                 //// Daily events are always added, unless the range is longer than a week and the event starts inside it.
-                                RemoveEvent = true;
+                                AddRepeatedEvent = true;
                                 if ((EndDate.Subtract(StartDate).Days) > 8 && (originalstartDate >= StartDate && originalstartDate <= EndDate))
                                 {
-                                    RemoveEvent = false;
+                                    AddRepeatedEvent = false;
                                 }
 
                                 break;
@@ -4168,7 +4168,7 @@ namespace BelreRio.DAL.Calendar
 
                                 if (originalstartDate.Date <= StartDate && originalEndDate >= EndDate.AddMinutes(1))
                                 {
-                                    RemoveEvent = false;
+                                    AddRepeatedEvent = false;
                                 }
                                 else
                                 {
@@ -4214,17 +4214,17 @@ namespace BelreRio.DAL.Calendar
 
                                     if ((repeatStart.Date <= EndDate.Date && repeatStart.Date >= StartDate.Date) || (repeatEnd.Date <= EndDate.Date && repeatEnd.Date >= StartDate.Date))
                                     {
-                                        RemoveEvent = true;
+                                        AddRepeatedEvent = true;
                                     }
 
                                     if (repeatStart.Date <= StartDate.Date && repeatEnd.Date >= EndDate.Date)
                                     {
-                                        RemoveEvent = true;
+                                        AddRepeatedEvent = true;
                                     }
 
                                     if (repeatEnd <= StartDate.Date && originalstartDate != originalEndDate)
                                     {
-                                        RemoveEvent = false;
+                                        AddRepeatedEvent = false;
                                     }
 
                                     if ((EndDate.Subtract(StartDate).Days) > 8)
@@ -4232,10 +4232,10 @@ namespace BelreRio.DAL.Calendar
                                         if ((originalstartDate.Date >= StartDate && originalstartDate.Date <= EndDate) ||
                                             (originalEndDate > StartDate && originalEndDate < EndDate))
                                         {
-                                            RemoveEvent = false;
+                                            AddRepeatedEvent = false;
                                             if (eventObj.IsAllDay && originalEndDate.Date == StartDate && originalEndDate.Date <= EndDate)
                                             {
-                                                RemoveEvent = true;
+                                                AddRepeatedEvent = true;
                                             }
                                         }
                                     }
@@ -4246,7 +4246,7 @@ namespace BelreRio.DAL.Calendar
 
                                 if (originalstartDate <= StartDate && originalEndDate >= EndDate.AddMinutes(1))
                                 {
-                                    RemoveEvent = false;
+                                    AddRepeatedEvent = false;
                                 }
                                 else
                                 {
@@ -4326,20 +4326,20 @@ namespace BelreRio.DAL.Calendar
 
                                     if ((repeatStart.Date <= EndDate.Date && repeatStart.Date >= StartDate.Date) || (repeatEnd.Date <= EndDate.Date && repeatEnd.Date >= StartDate.Date))
                                     {
-                                        RemoveEvent = true;
+                                        AddRepeatedEvent = true;
                                     }
 
                                     if (repeatStart.Date <= StartDate.Date && repeatEnd.Date >= EndDate.Date)
                                     {
-                                        RemoveEvent = true;
+                                        AddRepeatedEvent = true;
                                     }
 
                                     if (repeatEnd <= StartDate.Date && originalstartDate != originalEndDate)
                                     {
-                                        RemoveEvent = false;
+                                        AddRepeatedEvent = false;
                                         if (eventObj.IsAllDay && repeatEnd.Date == StartDate)
                                         {
-                                            RemoveEvent = true;
+                                            AddRepeatedEvent = true;
                                         }
                                     }
 
@@ -4352,7 +4352,7 @@ namespace BelreRio.DAL.Calendar
                             case EventObject.Repetition.YEARLY:
                                 if (eventObj.Date_From <= StartDate && eventObj.Date_To >= EndDate.AddMinutes(1))
                                 {
-                                    RemoveEvent = false;
+                                    AddRepeatedEvent = false;
                                 }
                                 else
                                 {
@@ -4393,17 +4393,17 @@ namespace BelreRio.DAL.Calendar
 
                                     if ((repeatStart.Date <= EndDate.Date && repeatStart.Date >= StartDate.Date) || (repeatEnd.Date <= EndDate.Date && repeatEnd.Date >= StartDate.Date))
                                     {
-                                        RemoveEvent = true;
+                                        AddRepeatedEvent = true;
                                     }
 
                                     if (repeatStart.Date <= StartDate.Date && repeatEnd.Date >= EndDate.Date)
                                     {
-                                        RemoveEvent = true;
+                                        AddRepeatedEvent = true;
                                     }
 
                                     if (repeatEnd == StartDate.Date && originalstartDate != originalEndDate)
                                     {
-                                        RemoveEvent = false;
+                                        AddRepeatedEvent = false;
                                     }
                                 }
 
@@ -4411,7 +4411,7 @@ namespace BelreRio.DAL.Calendar
                         }
 
                         //// Switch case ends.
-                        if (RemoveEvent)
+                        if (AddRepeatedEvent)
                         {
                             DateTime currentStartDate = StartDate;
                             int tempOffset = intOffset;
