@@ -1092,8 +1092,7 @@ namespace BelreRio.DAL.Calendar
                         }
                         if (addItem)
                         {
-                            string strDataRootEndTag = xmlElement.OuterXml;
-                            result.InnerXml = result.InnerXml.Replace("</DataRoot>", strDataRootEndTag + "</DataRoot>");
+                            result.InnerXml = result.InnerXml.Replace("</DataRoot>", xmlElement.OuterXml + "</DataRoot>");
                         }
                     }
                 }
@@ -1147,7 +1146,7 @@ namespace BelreRio.DAL.Calendar
                     for (int intCount = 0; intCount < nodeList.Count; intCount++)
                     {
                         AddToReminderlist = true;
-                        XmlElement XmlElement = (XmlElement)nodeList.Item(intCount);
+                        XmlElement eventElement = (XmlElement)nodeList.Item(intCount);
                         EventObject objEvent = this.objFormatConversion.FetchEventFromNode(nodeList.Item(intCount));
 
                         //// The default reminder time is 15 minutes before the event.
@@ -1294,7 +1293,7 @@ namespace BelreRio.DAL.Calendar
                             xmlElement = (XmlElement)ReminderList.SelectSingleNode("/DataRoot/Event[@Id=" + XPathLiteral(objEvent.Id) + "]");
                             if (xmlElement == null)
                             {
-                                AddtoReminderlist(XmlElement, reminderTime, objEvent.Published, objEvent.Updated);
+                                AddtoReminderlist(eventElement, reminderTime, objEvent.Published, objEvent.Updated);
                             }
                             else
                             {
