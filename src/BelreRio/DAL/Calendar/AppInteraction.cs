@@ -3959,34 +3959,34 @@ namespace BelreRio.DAL.Calendar
                     //// Fetch event node.
                     XmlElement xRoot = xdocEvents.DocumentElement;
                     XmlElement xNewEvent;
-                    XmlAttribute xAttribute1;
-                    XmlAttribute xAttribute2;
-                    XmlAttribute xAttribute3;
-                    XmlAttribute xAttribute4;
-                    XmlAttribute xAttribute5;
+                    XmlAttribute xEventTypeId;
+                    XmlAttribute xEventTypeName;
+                    XmlAttribute xEventTypeColor;
+                    XmlAttribute xEventTextColor;
+                    XmlAttribute xEventTypeIsDefault;
 
                     //// New event element
                     xNewEvent = xdocEvents.CreateElement("EventType");
 
-                    xAttribute1 = xdocEvents.CreateAttribute("Id");
-                    xAttribute1.Value = newEventType.Id;
-                     xNewEvent.SetAttributeNode(xAttribute1);
+                    xEventTypeId = xdocEvents.CreateAttribute("Id");
+                    xEventTypeId.Value = newEventType.Id;
+                    xNewEvent.SetAttributeNode(xEventTypeId);
 
-                    xAttribute2 = xdocEvents.CreateAttribute("Name");
-                    xAttribute2.Value = newEventType.Title;
-                     xNewEvent.SetAttributeNode(xAttribute2);
+                    xEventTypeName = xdocEvents.CreateAttribute("Name");
+                    xEventTypeName.Value = newEventType.Title;
+                    xNewEvent.SetAttributeNode(xEventTypeName);
 
-                    xAttribute3 = xdocEvents.CreateAttribute("Color");
-                    xAttribute3.Value = newEventType.EventColor;
-                    xNewEvent.SetAttributeNode(xAttribute3);
+                    xEventTypeColor = xdocEvents.CreateAttribute("Color");
+                    xEventTypeColor.Value = newEventType.EventColor;
+                    xNewEvent.SetAttributeNode(xEventTypeColor);
                     
-                    xAttribute4 = xdocEvents.CreateAttribute("TextColor");
-                    xAttribute4.Value = newEventType.EventTextColor;
-                    xNewEvent.SetAttributeNode(xAttribute4);
+                    xEventTextColor = xdocEvents.CreateAttribute("TextColor");
+                    xEventTextColor.Value = newEventType.EventTextColor;
+                    xNewEvent.SetAttributeNode(xEventTextColor);
                     
-                    xAttribute5 = xdocEvents.CreateAttribute("IsDefault");
-                    xAttribute5.Value = newEventType.IsDefault.ToString().ToLowerInvariant();
-                    xNewEvent.SetAttributeNode(xAttribute5);
+                    xEventTypeIsDefault = xdocEvents.CreateAttribute("IsDefault");
+                    xEventTypeIsDefault.Value = newEventType.IsDefault.ToString().ToLowerInvariant();
+                    xNewEvent.SetAttributeNode(xEventTypeIsDefault);
                     
                     xRoot.AppendChild(xNewEvent);
 
