@@ -1499,8 +1499,7 @@ namespace BelreRio.DAL.Calendar
                 catch (Exception exp)
                 {
                     LorvoVan.Common.ExceptionLogger.AppendToLog(exp);
-                    Exception objEx = new System.IO.FileNotFoundException("File Not Found - Events.xml");
-                    throw (objEx);                    
+                    throw new System.IO.FileNotFoundException("File Not Found - Events.xml");
                 }
 
 
@@ -1621,8 +1620,7 @@ namespace BelreRio.DAL.Calendar
                                 LorvoVan.Common.ExceptionLogger.AppendToLog(exp);
                             }
 
-                            Exception objEx = new System.IO.FileNotFoundException("File Not Found - Events.xml");
-                            throw (objEx);
+                            throw new System.IO.FileNotFoundException("File Not Found - Events.xml");
 
                         }
                     }
@@ -1740,7 +1738,6 @@ namespace BelreRio.DAL.Calendar
                                         {
                                             bool allowToUpdateEvent = true;
                                             bool ContinueFlag = true;
-                                            ContinueFlag = true;
                                             if (xNode.Attributes["GCalSync"].Value.Length > 0)
                                             {
                                                 ContinueFlag = Convert.ToBoolean(xNode.Attributes["GCalSync"].Value);
@@ -2545,8 +2542,7 @@ namespace BelreRio.DAL.Calendar
                     catch (Exception exp)
                     {
                         LorvoVan.Common.ExceptionLogger.AppendToLog(exp);
-                        Exception objEx = new System.IO.FileNotFoundException("File Not Found - Events.xml");
-                        throw (objEx);
+                        throw new System.IO.FileNotFoundException("File Not Found - Events.xml");
                     }
                 }
 
@@ -3265,7 +3261,6 @@ namespace BelreRio.DAL.Calendar
                 if (xdocEvent != null && objEvent != null)
                 {
                     XmlElement RootElement = xdocEvent.DocumentElement;
-                    RootElement = xdocEvent.DocumentElement;
 
                     //// Getting xml event element
                     XmlElement XmlEvent = (XmlElement)RootElement.SelectSingleNode("/DataRoot/Event[@Id=" + XPathLiteral(objEvent.Id) + "]");
@@ -3930,11 +3925,7 @@ namespace BelreRio.DAL.Calendar
         {
             try
             {
-                string newID;
-                long newLongId;
-                newID = DateTime.Now.ToString("yyyyMMddHHmmss");
-                newLongId = System.Convert.ToInt64(newID);
-                return newLongId;
+                return System.Convert.ToInt64(DateTime.Now.ToString("yyyyMMddHHmmss"));
             }
             catch (Exception exp)
             {
