@@ -185,8 +185,7 @@ namespace BelreRio.Classes
         {
             try
             {
-                bool blnReturn = objAppInteraction.InsertDeletedEvent(objEvent);
-                return blnReturn;
+                return objAppInteraction.InsertDeletedEvent(objEvent);
             }
             catch (Exception ex)
             {
@@ -199,8 +198,7 @@ namespace BelreRio.Classes
         {
             try
             {
-                bool blnReturn = objAppInteraction.InsertEvent(objEvent, null);
-                return blnReturn;
+                return objAppInteraction.InsertEvent(objEvent, null);
             }
             catch (Exception ex)
             {
@@ -225,9 +223,7 @@ namespace BelreRio.Classes
         {
             try
             {
-                List<string> deletedEventIds = new List<string>();
-                deletedEventIds = objAppInteraction.GetDeletedEventIDs(Id);
-                return deletedEventIds;
+                return objAppInteraction.GetDeletedEventIDs(Id);
             }
             catch (Exception ex)
             {
@@ -351,7 +347,7 @@ namespace BelreRio.Classes
                 string strStartTime = string.Empty;
                 string strEndTime = string.Empty;             
 
-                int minutes = System.Convert.ToInt32(StartDateTime.Minute);
+                int minutes = StartDateTime.Minute;
                 minutes -= (minutes / 15) * 15;
 
                 #region Time
