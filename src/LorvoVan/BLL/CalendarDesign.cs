@@ -46,8 +46,7 @@ namespace LorvoVan.BLL
                 }
                 else if (view == CalendarViews.MonthView)
                 {
-                    DateTime dtCalendarView = new DateTime(date.Year, date.Month, 1);
-                    return dtCalendarView;
+                    return new DateTime(date.Year, date.Month, 1);
                 }
                 return date;
             }
@@ -80,8 +79,7 @@ namespace LorvoVan.BLL
                 }
                 if (view.ToLower().CompareTo("month") == 0)
                 {
-                    DateTime dtCalendarView = new DateTime(date.Year, date.Month, 1);
-                    return dtCalendarView;
+                    return new DateTime(date.Year, date.Month, 1);
                 }
                 return date;
             }
@@ -104,9 +102,7 @@ namespace LorvoVan.BLL
         {
             try
             {
-                DateEventsObject objDateEventsObject = new DateEventsObject();
-                objDateEventsObject = GetRangeView(DateFrom, DateTo,count);
-                return objDateEventsObject;
+                return GetRangeView(DateFrom, DateTo,count);
             }
             catch (Exception ex)
             {
@@ -190,8 +186,7 @@ namespace LorvoVan.BLL
                         DateTime calDate = DateFrom;
                         for (int i = 0; i <= dateDiff; i++)
                         {
-                            DateTime dt = calDate.AddDays(i);
-                            lstDates.Add(dt);
+                            lstDates.Add(calDate.AddDays(i));
                         }
                         objEvents.Events = objAppInteraction.GetEvents(DateFrom, DateTo, BelreRio.Classes.EventClass.OrderBy.None, count, BelreRio.Classes.EventClass.RepeatFilter.None, BelreRio.Classes.EventClass.StatusFilter.None, BelreRio.Classes.EventClass.RecurringFilter.None, BelreRio.Classes.EventClass.AllDayFilter.None, string.Empty);
                         objEvents.CalDates = lstDates;
