@@ -92,16 +92,16 @@ namespace BelreRio.CommonControl
                 DateTime DateFrom = new DateTime(Common.CurrentNavDate.AddMonths(-2).Year, Common.CurrentNavDate.AddMonths(-2).Month, 1);
                 DateTime DateTo = new DateTime(Common.CurrentNavDate.AddMonths(2).Year, Common.CurrentNavDate.AddMonths(2).Month, CultureInfo.CurrentCulture.Calendar.GetDaysInMonth(Common.CurrentNavDate.AddMonths(2).Year, Common.CurrentNavDate.AddMonths(2).Month));
                 DateTime dt = Common.CurrentNavDate;
-                XmlDocument XMLWidthDoc = new XmlDocument();
+                XmlDocument xmlDayDoc = new XmlDocument();
                 dt = DateFrom;
                 while (dt <= DateTo)  
                 {
-                    XMLWidthDoc = GetDayViewXmlDocument(dt.Date, -1);
-                    if ( XMLWidthDoc != null)
+                    xmlDayDoc = GetDayViewXmlDocument(dt.Date, -1);
+                    if ( xmlDayDoc != null)
                     {
                         EventPerDates EventPerDt = new EventPerDates();
                         EventPerDt.EventDate =dt;
-                        EventPerDt.lstEvents = objAppinteraction.ConvertXMLtoEventObject(XMLWidthDoc.SelectNodes("/DataRoot/Event"));
+                        EventPerDt.lstEvents = objAppinteraction.ConvertXMLtoEventObject(xmlDayDoc.SelectNodes("/DataRoot/Event"));
                         lock (cacheLock)
                         {
                             eventsForCurrPreNextThreeMonths.Add(EventPerDt);
