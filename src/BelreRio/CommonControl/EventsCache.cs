@@ -130,8 +130,7 @@ namespace BelreRio.CommonControl
         {
             try
             {
-                XmlDocument resultEntries = GetRangeViewXmlDocument(Date, Date, count);
-                return resultEntries;
+                return GetRangeViewXmlDocument(Date, Date, count);
             }
             catch (Exception e)
             {
