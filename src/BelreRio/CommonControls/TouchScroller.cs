@@ -228,8 +228,7 @@ namespace BelreRio.CommonControls
                 {
                     // if the mouse was pressed but never moved, just attempt change selection
                     _mouseDown = false;
-                    var xc1 = e.Source as UIElement;
-                    SetCurrentSelectedItem(xc1);
+                    SetCurrentSelectedItem(e.Source as UIElement);
                 }
                 else
                 {
@@ -402,8 +401,7 @@ namespace BelreRio.CommonControls
                         if (final > _visibleWidth)
                         {
                             int numOfItemsWrapped = InternalChildren.Count - dist;
-                            Size s = ChildSize;
-                            double amount = s.Width * numOfItemsWrapped;
+                            double amount = ChildSize.Width * numOfItemsWrapped;
                             wrapLoc.X = loc.X - amount;
                             xc.SetValue(ChildLocationProperty, wrapLoc);
                             xc.SetValue(ChildTargetLocationProperty, wrapLoc);
@@ -556,8 +554,7 @@ namespace BelreRio.CommonControls
                             if (final > _visibleWidth)
                             {
                                 int numOfItemsWrapped = InternalChildren.Count - index;
-                                Size s = ChildSize;
-                                double amount = s.Width * numOfItemsWrapped;
+                                double amount = ChildSize.Width * numOfItemsWrapped;
                                 wrapLoc.X = loc.X - amount;
                                 xc.SetValue(ChildLocationProperty, wrapLoc);
                                 xc.SetValue(ChildTargetLocationProperty, wrapLoc);
@@ -665,8 +662,7 @@ namespace BelreRio.CommonControls
                                 if (final > _visibleWidth)
                                 {
                                     int numOfItemsWrapped = InternalChildren.Count - index;
-                                    Size s = ChildSize;
-                                    double amount = s.Width * numOfItemsWrapped;
+                                    double amount = ChildSize.Width * numOfItemsWrapped;
                                     wrapLoc.X = pointOfSelectedItem.X - amount;
                                     xc.SetValue(ChildLocationProperty, wrapLoc);
                                     xc.SetValue(ChildTargetLocationProperty, wrapLoc);
