@@ -184,15 +184,15 @@ namespace BelreRio.CommonControls
         }
 
 
-        public void SetCurrentSelectedItem(UIElement ivc)
+        public void SetCurrentSelectedItem(UIElement element)
         {
-            while (ivc != null && !InternalChildren.Contains(ivc))
+            while (element != null && !InternalChildren.Contains(element))
             {
-                ivc = VisualTreeHelper.GetParent(ivc) as UIElement;
+                element = VisualTreeHelper.GetParent(element) as UIElement;
             }
-            if (ivc != null && CenterUponSelection)
+            if (element != null && CenterUponSelection)
             {
-                SelectedItem = InternalChildren.IndexOf(ivc);
+                SelectedItem = InternalChildren.IndexOf(element);
             }
         }
 
