@@ -385,7 +385,7 @@ namespace BelreRio.CommonControls
                     {
                         int dist;
 
-                        var xc = InternalChildren[i];
+                        var child = InternalChildren[i];
 
                         if (i > SelectedItem)
                         {
@@ -403,17 +403,17 @@ namespace BelreRio.CommonControls
                             int numOfItemsWrapped = InternalChildren.Count - dist;
                             double amount = ChildSize.Width * numOfItemsWrapped;
                             wrapLoc.X = loc.X - amount;
-                            xc.SetValue(ChildLocationProperty, wrapLoc);
-                            xc.SetValue(ChildTargetLocationProperty, wrapLoc);
+                            child.SetValue(ChildLocationProperty, wrapLoc);
+                            child.SetValue(ChildTargetLocationProperty, wrapLoc);
                         }
                         else
                         {
                             wrapLoc.X = final;
-                            xc.SetValue(ChildLocationProperty, wrapLoc);
-                            xc.SetValue(ChildTargetLocationProperty, wrapLoc);
+                            child.SetValue(ChildLocationProperty, wrapLoc);
+                            child.SetValue(ChildTargetLocationProperty, wrapLoc);
                         }
 
-                        xc.Measure(ChildSize);
+                        child.Measure(ChildSize);
                     }
                 }
             }
@@ -451,7 +451,7 @@ namespace BelreRio.CommonControls
                         {
                             int dist;
 
-                            var xc = InternalChildren[ctr];
+                            var child = InternalChildren[ctr];
 
                             if (ctr > SelectedItem)
                             {
@@ -469,12 +469,12 @@ namespace BelreRio.CommonControls
                                 int numOfItemsWrapped = InternalChildren.Count - dist;
                                 double amount = ChildSize.Width * numOfItemsWrapped;
                                 wrapLoc.X = _centerOffset - amount;
-                                xc.SetValue(ChildTargetLocationProperty, wrapLoc);
+                                child.SetValue(ChildTargetLocationProperty, wrapLoc);
                             }
                             else
                             {
                                 wrapLoc.X = final;
-                                xc.SetValue(ChildTargetLocationProperty, wrapLoc);
+                                child.SetValue(ChildTargetLocationProperty, wrapLoc);
                             }
                         }
                     }
@@ -531,8 +531,8 @@ namespace BelreRio.CommonControls
                         {
                             int index;
 
-                            var xc = InternalChildren[i];
-                            wrapLoc.Y = ((Point)xc.ReadLocalValue(ChildLocationProperty)).Y;
+                            var child = InternalChildren[i];
+                            wrapLoc.Y = ((Point)child.ReadLocalValue(ChildLocationProperty)).Y;
 
                             if (i > SelectedItem)
                             {
@@ -556,13 +556,13 @@ namespace BelreRio.CommonControls
                                 int numOfItemsWrapped = InternalChildren.Count - index;
                                 double amount = ChildSize.Width * numOfItemsWrapped;
                                 wrapLoc.X = loc.X - amount;
-                                xc.SetValue(ChildLocationProperty, wrapLoc);
-                                xc.SetValue(ChildTargetLocationProperty, wrapLoc);
+                                child.SetValue(ChildLocationProperty, wrapLoc);
+                                child.SetValue(ChildTargetLocationProperty, wrapLoc);
                             }
                             else
                             {
                                 wrapLoc.X = final;
-                                xc.SetValue(ChildLocationProperty, wrapLoc);
+                                child.SetValue(ChildLocationProperty, wrapLoc);
                             }
 
                             if (!_allowScrolling && InternalChildren.Count % 2 == 0)
@@ -629,19 +629,19 @@ namespace BelreRio.CommonControls
                         {
                             int index;
 
-                            var xc = InternalChildren[i];
-                            var xcLoc = (Point)InternalChildren[SelectedItem].GetValue(ChildLocationProperty);
+                            var child = InternalChildren[i];
+                            var selectedItemLoc = (Point)InternalChildren[SelectedItem].GetValue(ChildLocationProperty);
 
 
-                            if (_itemMouseIsOver == xc && Math.Abs(pointOfSelectedItem.Y) > .5)
+                            if (_itemMouseIsOver == child && Math.Abs(pointOfSelectedItem.Y) > .5)
                             {
-                                wrapLoc.Y = xcLoc.Y - (xcLoc.Y * .5);
+                                wrapLoc.Y = selectedItemLoc.Y - (selectedItemLoc.Y * .5);
                             }
 
                             Point targetLocation =
                                 (Point)InternalChildren[SelectedItem].GetValue(ChildTargetLocationProperty);
 
-                            if (xcLoc.X != targetLocation.X)
+                            if (selectedItemLoc.X != targetLocation.X)
                             {
                                 if (i > SelectedItem)
                                 {
@@ -664,13 +664,13 @@ namespace BelreRio.CommonControls
                                     int numOfItemsWrapped = InternalChildren.Count - index;
                                     double amount = ChildSize.Width * numOfItemsWrapped;
                                     wrapLoc.X = pointOfSelectedItem.X - amount;
-                                    xc.SetValue(ChildLocationProperty, wrapLoc);
-                                    xc.SetValue(ChildTargetLocationProperty, wrapLoc);
+                                    child.SetValue(ChildLocationProperty, wrapLoc);
+                                    child.SetValue(ChildTargetLocationProperty, wrapLoc);
                                 }
                                 else
                                 {
                                     wrapLoc.X = final;
-                                    xc.SetValue(ChildLocationProperty, wrapLoc);
+                                    child.SetValue(ChildLocationProperty, wrapLoc);
                                 }
 
                                 if (!_allowScrolling && InternalChildren.Count % 2 == 0)
