@@ -138,16 +138,16 @@ namespace BelreRio.Classes
                     
                     if (quePrinter.IsXpsDevice || quePrinter.Description.ToLowerInvariant().Contains("xps"))
                     {
-                        string MyPictures = System.Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+                        string MyDocuments = System.Environment.GetFolderPath(Environment.SpecialFolder.Personal);
 
-                        if (!Directory.Exists(MyPictures))
+                        if (!Directory.Exists(MyDocuments))
                         {
-                            Directory.CreateDirectory(MyPictures);
+                            Directory.CreateDirectory(MyDocuments);
                         }
 
                         #region file naming
 
-                        string folderpath = MyPictures + @"\TouchSmartXPSFiles";
+                        string folderpath = MyDocuments + @"\TouchSmartXPSFiles";
 
                         if (!Directory.Exists(folderpath))
                         {
