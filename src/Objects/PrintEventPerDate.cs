@@ -206,7 +206,7 @@ namespace BelreRioCalendar.Objects
                     TotalSize += 20;
                 }
 
-                double dPages = 0;
+                double dUsedHeight = 0;
                 double dEventHeight = 0;
 
                 EventPerDates eventPerDatesToAdd;
@@ -241,9 +241,9 @@ namespace BelreRioCalendar.Objects
                                 if (this.onGetEventHeight != null)
                                     dEventHeight = this.onGetEventHeight(Event);
 
-                                if ((dPages + dEventHeight) < TotalSize || dPages == 0)
+                                if ((dUsedHeight + dEventHeight) < TotalSize || dUsedHeight == 0)
                                 {
-                                    dPages += dEventHeight;
+                                    dUsedHeight += dEventHeight;
                                     dEventHeight = 0;
 
                                     eventPerDatesToAdd.lstEvents.Add(Event);
