@@ -32,7 +32,7 @@ namespace BelreRio.Classes
 
                 StringBuilder sbURIString = new StringBuilder();
                 sbURIString.AppendFormat("pack://siteoforigin:,,,/res/strings_{0}.xaml", langCountry);
-                bool resourceDictionaryPath = false;
+                bool resourceDictionaryFound = false;
                 ResourceDictionary resDictionary;
                 StreamResourceInfo streamInfo = null;
                 XamlReader xamlReader = new XamlReader();
@@ -41,11 +41,11 @@ namespace BelreRio.Classes
                 {
                     path = new Uri(sbURIString.ToString(), UriKind.RelativeOrAbsolute);
                     streamInfo = Application.GetRemoteStream(path);
-                    resourceDictionaryPath = true;
+                    resourceDictionaryFound = true;
                 }
                 catch (Exception ex)
                 {
-                    resourceDictionaryPath = false;
+                    resourceDictionaryFound = false;
                     sbURIString = new StringBuilder();
                     CultureInfo culture = CultureInfo.CurrentUICulture;
                     string lngName = culture.TwoLetterISOLanguageName;
@@ -61,28 +61,28 @@ namespace BelreRio.Classes
                     {
                         path = new Uri(sbURIString.ToString(), UriKind.RelativeOrAbsolute);
                         streamInfo = Application.GetRemoteStream(path);
-                        resourceDictionaryPath = true;
+                        resourceDictionaryFound = true;
                     }
                     catch (Exception e)
                     {
-                        resourceDictionaryPath = false;
+                        resourceDictionaryFound = false;
                         sbURIString = new StringBuilder();
                         try
                         {
                             sbURIString.AppendFormat("pack://siteoforigin:,,,/res/strings_{0}.xaml", DEFAULT_LANGUAGE);
                             path = new Uri(sbURIString.ToString(), UriKind.RelativeOrAbsolute);
                             streamInfo = Application.GetRemoteStream(path);
-                            resourceDictionaryPath = true;
+                            resourceDictionaryFound = true;
                         }
                         catch (Exception exc)
                         {
-                            resourceDictionaryPath = false;
+                            resourceDictionaryFound = false;
                         }
                     }
                 }
 
 
-                if (resourceDictionaryPath)
+                if (resourceDictionaryFound)
                 {
                     try
                     {
