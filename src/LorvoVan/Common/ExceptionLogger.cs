@@ -69,18 +69,18 @@ namespace LorvoVan.Common
                 }
                 else
                 {
-                    var str = new StreamReader(strLogPathName);
-                    if (str != null)
+                    var reader = new StreamReader(strLogPathName);
+                    if (reader != null)
                     {
-                        strLogContents.Append(str.ReadToEnd());
+                        strLogContents.Append(reader.ReadToEnd());
                         var cut = strLogContents.ToString().IndexOf(DateTime.Now.AddDays(-2).ToString("MM/dd/yyyy"));
                         if (cut > 0)
                         {
                             strLogContents.Remove(0, cut);
                         }
                     }
-                    str.Close();
-                    str.Dispose();
+                    reader.Close();
+                    reader.Dispose();
                 }
 
                 strLogContents.Append(DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss") + Environment.NewLine);
