@@ -583,29 +583,29 @@ namespace BelreRio.DAL.Calendar
                         TimeZoneInfo.ClearCachedData();
                         TimeZoneInfo tzi = TimeZoneInfo.Local;
 
-                        TimeSpan x = new TimeSpan();
+                        TimeSpan timespanLocalZone = new TimeSpan();
                         if (tzi.IsDaylightSavingTime(objEvent.Date_From))
                         {
-                            x = tzi.GetUtcOffset(objEvent.Date_From);
+                            timespanLocalZone = tzi.GetUtcOffset(objEvent.Date_From);
                         }
                         else
                         {
-                            x = tzi.BaseUtcOffset;
+                            timespanLocalZone = tzi.BaseUtcOffset;
                         }
 
                         if (strDTSTART.Contains("T"))
                         {
                             if (boolIsDaylightSaving && (tzi.IsDaylightSavingTime(objEvent.Date_From)))
                             {
-                                objEvent.Date_From = objEvent.Date_From.Add(x.Add(timespanEndZone.Negate()));
-                                objEvent.Date_To = objEvent.Date_To.Add(x.Add(timespanEndZone.Negate()));
+                                objEvent.Date_From = objEvent.Date_From.Add(timespanLocalZone.Add(timespanEndZone.Negate()));
+                                objEvent.Date_To = objEvent.Date_To.Add(timespanLocalZone.Add(timespanEndZone.Negate()));
 
                             }
 
                             else
                             {
-                                objEvent.Date_From = objEvent.Date_From.Add(x.Add(timespanStartZone.Negate()));
-                                objEvent.Date_To = objEvent.Date_To.Add(x.Add(timespanStartZone.Negate()));
+                                objEvent.Date_From = objEvent.Date_From.Add(timespanLocalZone.Add(timespanStartZone.Negate()));
+                                objEvent.Date_To = objEvent.Date_To.Add(timespanLocalZone.Add(timespanStartZone.Negate()));
 
                             }
                         }
@@ -998,9 +998,9 @@ namespace BelreRio.DAL.Calendar
             TimeZoneInfo.ClearCachedData();
             TimeZoneInfo tzi = TimeZoneInfo.Local;
 
-            TimeSpan x = tzi.BaseUtcOffset;
+            TimeSpan timespanBaseOffset = tzi.BaseUtcOffset;
 
-            TimeSpan x1 = tzi.GetUtcOffset(eveObject.Date_From);
+            TimeSpan timespanEventOffset = tzi.GetUtcOffset(eveObject.Date_From);
 
             StringBuilder builderRecurrence = new StringBuilder();
 
@@ -1011,11 +1011,11 @@ namespace BelreRio.DAL.Calendar
 
                 if (string.IsNullOrEmpty(googleTZIDString))
                 {
-                    string strBaseOffset = Convert.ToString(x);
+                    string strBaseOffset = Convert.ToString(timespanBaseOffset);
 
-                    if (!x.ToString().StartsWith("-") && !x.ToString().StartsWith("+"))
+                    if (!timespanBaseOffset.ToString().StartsWith("-") && !timespanBaseOffset.ToString().StartsWith("+"))
                     {
-                        strBaseOffset = "+" + x.ToString();
+                        strBaseOffset = "+" + timespanBaseOffset.ToString();
                     }
                     strBaseOffset = strBaseOffset.Replace(":", null);
                     googleTZIDString = objComDataFunc.LoadTimeZoneName(strBaseOffset, CommonDataFunctions.TimeZoneType.LocalOffset);
@@ -1069,8 +1069,8 @@ namespace BelreRio.DAL.Calendar
                 if (tzi.IsDaylightSavingTime(eveObject.Date_From))
                 {
                     builderRecurrence.Append("BEGIN:DAYLIGHT" + "\r\n" +
-                                             "TZOFFSETFROM:" + (x < TimeSpan.Zero ? "" : "+") + x.ToString().Replace(DateTimeFormatInfo.CurrentInfo.TimeSeparator, string.Empty) + "\r\n" +
-                                             "TZOFFSETTO:" + (x1 < TimeSpan.Zero ? "" : "+") + x1.ToString().Replace(DateTimeFormatInfo.CurrentInfo.TimeSeparator, string.Empty) + "\r\n" +
+                                             "TZOFFSETFROM:" + (timespanBaseOffset < TimeSpan.Zero ? "" : "+") + timespanBaseOffset.ToString().Replace(DateTimeFormatInfo.CurrentInfo.TimeSeparator, string.Empty) + "\r\n" +
+                                             "TZOFFSETTO:" + (timespanEventOffset < TimeSpan.Zero ? "" : "+") + timespanEventOffset.ToString().Replace(DateTimeFormatInfo.CurrentInfo.TimeSeparator, string.Empty) + "\r\n" +
                                              "TZNAME:" + tempTZNAME + "\r\n" +
 
                                              "DTSTART:19700405T020000" + "\r\n" +
@@ -1080,8 +1080,8 @@ namespace BelreRio.DAL.Calendar
                 }
 
                 builderRecurrence.Append("BEGIN:STANDARD" + "\r\n" +
-                                                 "TZOFFSETFROM:" + (x1 < TimeSpan.Zero ? "" : "+") + x1.ToString().Replace(DateTimeFormatInfo.CurrentInfo.TimeSeparator, string.Empty) + "\r\n" +
-                                                 "TZOFFSETTO:" + (x < TimeSpan.Zero ? "" : "+") + x.ToString().Replace(DateTimeFormatInfo.CurrentInfo.TimeSeparator, string.Empty) + "\r\n" +
+                                                 "TZOFFSETFROM:" + (timespanEventOffset < TimeSpan.Zero ? "" : "+") + timespanEventOffset.ToString().Replace(DateTimeFormatInfo.CurrentInfo.TimeSeparator, string.Empty) + "\r\n" +
+                                                 "TZOFFSETTO:" + (timespanBaseOffset < TimeSpan.Zero ? "" : "+") + timespanBaseOffset.ToString().Replace(DateTimeFormatInfo.CurrentInfo.TimeSeparator, string.Empty) + "\r\n" +
                                                  "TZNAME:" + tempTZNAME + "\r\n");
 
                 if (tzi.IsDaylightSavingTime(eveObject.Date_From))
