@@ -2593,7 +2593,7 @@ namespace BelreRio.DAL.Calendar
             string strTITLE = string.Empty;
             string strEmail = string.Empty;
             string strEmailWithAttachment = string.Empty;
-            DateTime dtPublished = new DateTime();
+            DateTime dtStart = new DateTime();
             DateTime dtEnd = new DateTime();
             string strUpdated = string.Empty;
             string strEventTypeId = string.Empty;
@@ -2787,9 +2787,9 @@ namespace BelreRio.DAL.Calendar
                     }
 
 
-                    dtPublished = objComDataFunc.ConvertToDateTimeFormat(strDTSTART);
-                    strDTSTART = dtPublished.ToString();
-                    strStartTime = dtPublished.ToString("HH:mm");
+                    dtStart = objComDataFunc.ConvertToDateTimeFormat(strDTSTART);
+                    strDTSTART = dtStart.ToString();
+                    strStartTime = dtStart.ToString("HH:mm");
 
                     objEvent.Time_From = strStartTime;
                     objEvent.Date_From = Convert.ToDateTime(strDTSTART);
@@ -2806,7 +2806,7 @@ namespace BelreRio.DAL.Calendar
                         dtEnd = objComDataFunc.ConvertToDateTimeFormat(strDTEND);
                         if (dtEnd.ToString("HH:mm") == strStartTime && !objEvent.IsAllDay)
                         {
-                            if (dtEnd.ToString("HH:mm") != "00:00" || strStartTime != "00:00" || objEvent.IsAllDay || !(dtPublished.Date < dtEnd.Date))
+                            if (dtEnd.ToString("HH:mm") != "00:00" || strStartTime != "00:00" || objEvent.IsAllDay || !(dtStart.Date < dtEnd.Date))
                             {
                                 objEvent.IsAllDay = false;
                                 dtEnd = dtEnd.AddMinutes(0.00);
@@ -2821,9 +2821,9 @@ namespace BelreRio.DAL.Calendar
                     {
                         intMinutesToAdd = ConvertToReminderMinutes(GetEventReminder(strDURATION).ToString());
 
-                        DateTime dt = dtPublished.AddMinutes(intMinutesToAdd);
+                        DateTime dt = dtStart.AddMinutes(intMinutesToAdd);
                         strDTEND = dt.ToString();
-                        strEndTime = dtPublished.AddMinutes(intMinutesToAdd).ToString("HH:mm");
+                        strEndTime = dtStart.AddMinutes(intMinutesToAdd).ToString("HH:mm");
                     }
 
                     objEvent.Time_To = strEndTime;
