@@ -1044,8 +1044,7 @@ namespace BelreRio.DAL.Calendar
                 if (googleFREQString.CompareTo("WEEKLY") == 0)
                 {
                     string byday = string.Empty;
-                    DateTime dt = eveObject.Date_From;
-                    byday = dt.DayOfWeek.ToString();
+                    byday = eveObject.Date_From.DayOfWeek.ToString();
                     byday = byday.Substring(0, 2).ToUpperInvariant();
                     googleRecurrenceString = googleRecurrenceString + ";BYDAY=" + byday;
                 }
@@ -2821,8 +2820,7 @@ namespace BelreRio.DAL.Calendar
                     {
                         intMinutesToAdd = ConvertToReminderMinutes(GetEventReminder(strDURATION).ToString());
 
-                        DateTime dt = dtStart.AddMinutes(intMinutesToAdd);
-                        strDTEND = dt.ToString();
+                        strDTEND = dtStart.AddMinutes(intMinutesToAdd).ToString();
                         strEndTime = dtStart.AddMinutes(intMinutesToAdd).ToString("HH:mm");
                     }
 
@@ -2847,7 +2845,7 @@ namespace BelreRio.DAL.Calendar
 
                 else
                 {
-                    objEvent.Published = Convert.ToDateTime(DateTime.Now);
+                    objEvent.Published = DateTime.Now;
                 }
 
                 if (strUpdated != string.Empty)
@@ -2921,8 +2919,7 @@ namespace BelreRio.DAL.Calendar
 
                 if (objEvent.Repeat != EventObject.Repetition.NONE)
                 {
-                    DateTime strUntil = objEvent.Date_To;
-                    int daysBetweenTwoDates = (strUntil.Date - objEvent.Date_From.Date).Days;
+                    int daysBetweenTwoDates = (objEvent.Date_To.Date - objEvent.Date_From.Date).Days;
 
                     if (daysBetweenTwoDates >= daysRepeatRange)
                     {
