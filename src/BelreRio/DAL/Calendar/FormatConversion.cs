@@ -1722,16 +1722,16 @@ namespace BelreRio.DAL.Calendar
         /// <summary>
         /// converts strings from xml format to Reminder combobox setting 
         /// </summary>
-        /// <param name="strTitle">xml fomat of reminder</param>
+        /// <param name="strReminderOption">xml fomat of reminder</param>
         /// <returns>combobox reminder perception</returns>
-        public static string ConvertXMLReminderOptionToComboBoxOptions(string strTitle)
+        public static string ConvertXMLReminderOptionToComboBoxOptions(string strReminderOption)
         {
             string strReminder = string.Empty;
 
             try
             {
 
-                switch (strTitle)
+                switch (strReminderOption)
                 {
                     case "Minutes_0":
                         strReminder = "None";
