@@ -265,7 +265,7 @@ namespace BelreRio.DAL.Calendar
 
             List<string> lstAppGoogleIds = new List<string>();
 
-            bool ProviderFraction = false;
+            bool isFullSync = false;
             ExceptionLogger.AppendToLog("Entered FetchApplicationEvents()");
             try
             {
@@ -274,14 +274,14 @@ namespace BelreRio.DAL.Calendar
                 if ((DateFrom == DateTime.MinValue) && (DateTo == DateTime.MinValue))
                 {
                     lstAppEvents = objAppInteraction.GetAppFilteredEventsOnRange(string.Empty);
-                    ProviderFraction = true;
+                    isFullSync = true;
                 }
                 else
                 {
                     lstAppEvents = objAppInteraction.GetAppFilteredEventsOnRange("Google");
                 }
                 ExceptionLogger.AppendToLog("Fetched list of events");
-                if (ProviderFraction)
+                if (isFullSync)
                 {
                     int counter;
                     bool isNewEvent;
