@@ -532,7 +532,7 @@ namespace BelreRio.DAL.Calendar
                 {
                     return;
                 }
-                List<AtomEntry> lstGoogleNewEvents = new List<AtomEntry>();
+                List<AtomEntry> lstGoogleUpdatedEvents = new List<AtomEntry>();
                 List<AtomEntry> lstGoogleDeletedEvents = new List<AtomEntry>();
 
                 // Fetch deleted events
@@ -585,12 +585,12 @@ namespace BelreRio.DAL.Calendar
                         }
                         if (events.Published != events.Updated)
                         {
-                            bool isNew = false;
+                            bool isUpdate = false;
                             if (GoogleIds != null && GoogleIds.Contains(events.EventId) || appIds != null && strEventId.Length > 0 && appIds.Contains(strEventId))
                             {
-                                isNew = true;
+                                isUpdate = true;
                             }
-                            if (!isNew)
+                            if (!isUpdate)
                             {
                                 ExtendedProperty newEp = new ExtendedProperty();
                                 newEp.Name = "X-HP-EventId";
@@ -603,9 +603,9 @@ namespace BelreRio.DAL.Calendar
                             }
                             else
                             {
-                                if (!lstGoogleNewEvents.Contains(events))
+                                if (!lstGoogleUpdatedEvents.Contains(events))
                                 {
-                                    lstGoogleNewEvents.Add(events);
+                                    lstGoogleUpdatedEvents.Add(events);
                                 } 
                             }
                             continue;
@@ -630,16 +630,16 @@ namespace BelreRio.DAL.Calendar
                             }
                             else
                             {
-                                if (!lstGoogleNewEvents.Contains(events))
+                                if (!lstGoogleUpdatedEvents.Contains(events))
                                 {
-                                    lstGoogleNewEvents.Add(events);
+                                    lstGoogleUpdatedEvents.Add(events);
                                 }
                             }
                         }
                     }
                 }
                 lstNewEvents = objFormatConversion.ConvertToEventObjectList(lstNewlyInsertedEvents);
-                lstUpdatedEvents = objFormatConversion.ConvertToEventObjectList(lstGoogleNewEvents);
+                lstUpdatedEvents = objFormatConversion.ConvertToEventObjectList(lstGoogleUpdatedEvents);
                 lstDeletedEvents = objFormatConversion.ConvertToEventObjectList(lstGoogleDeletedEvents);
             }
             catch (Exception ex)
