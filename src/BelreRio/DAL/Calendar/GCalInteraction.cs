@@ -480,8 +480,7 @@ namespace BelreRio.DAL.Calendar
         {
             try
             {
-                AtomFeed eventsBatchFeed = objFormatConversion.CreateFeedBatch(eventEntry, Operation);
-                return eventsBatchFeed;
+                return objFormatConversion.CreateFeedBatch(eventEntry, Operation);
             }
             catch (Exception ex)
             {
