@@ -106,7 +106,7 @@ namespace LorvoVan.BLL
                     }
                     foreach (EventObject Event in lstEvents)
                     {
-                        bool doUpdatePhoneCalendarEvent = false;
+                        bool isWCalEventUpdated = false;
                         EventObject objAppEvent = null;
                         objAppEvent = objAppInteraction.GetEventById(Event.Id);
                         if (objAppEvent == null)
@@ -118,9 +118,9 @@ namespace LorvoVan.BLL
                         }
                         else
                         {
-                            doUpdatePhoneCalendarEvent = objWCalInteraction.WCalEventUpdated(objAppEvent, Event, needFullSync);
+                            isWCalEventUpdated = objWCalInteraction.WCalEventUpdated(objAppEvent, Event, needFullSync);
 
-                            if (doUpdatePhoneCalendarEvent)
+                            if (isWCalEventUpdated)
                             {
                                 EventObject objUpdateEvent = objWCalInteraction.GetUpdatedEventObject(objAppEvent, Event);
                                 _lstEvents.Add(objUpdateEvent);
