@@ -21,7 +21,6 @@ namespace BelreRio.Classes
         #region Variables
         delegate void raiseError(Object ex);
         private event raiseError RaiseError;
-        SmtpClient smtpClient;
         #endregion
 
 
@@ -88,7 +87,7 @@ namespace BelreRio.Classes
                 if (strSender == null || strSender == string.Empty)
                     return false;
 
-                smtpClient = new SmtpClient(strSender, Convert.ToInt32(strPort));
+                SmtpClient smtpClient = new SmtpClient(strSender, Convert.ToInt32(strPort));
 
                 NetworkCredential nCredentials = new NetworkCredential(strUsername, strPassword);
                 smtpClient.EnableSsl = true;
@@ -182,7 +181,7 @@ namespace BelreRio.Classes
                 }
                 #endregion
 
-                ParameterizedThreadStart pts = new ParameterizedThreadStart(SendMail);
+                ParameterizedThreadStart pts = new ParameterizedThreadStart(delegate (Object MailMsg) { SendMail(smtpClient, MailMsg); });
                 Thread thrdMailSender = new Thread(pts);
                 thrdMailSender.Start(m_objMailMessage);
             }
@@ -199,7 +198,7 @@ namespace BelreRio.Classes
             return true;
         }
 
-        private void SendMail(Object MailMsg)
+        private void SendMail(SmtpClient smtpClient, Object MailMsg)
         {
             MailMessage mailMessage = (MailMessage)MailMsg;
             try
