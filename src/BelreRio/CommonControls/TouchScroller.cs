@@ -199,7 +199,7 @@ namespace BelreRio.CommonControls
         private void TouchScroller_MouseDown(object sender, MouseButtonEventArgs e)
         {
             _itemMouseIsOver = e.Source as UIElement;
-            _mouseDown = true;
+            _mouseDown = InternalChildren.Count > 0;
             _distanceToTravel = 0;
             _mouseMoveDiff = 0;
             _verticalDistanceTraveled = 0d;
@@ -352,6 +352,11 @@ namespace BelreRio.CommonControls
 
             if (InternalChildren.Count > 0)
             {
+                if (_selectedItem >= InternalChildren.Count)
+                {
+                    _selectedItem = 0;
+                }
+
                 int numberOfWholeItemsThatCanFit = (int)(_visibleWidth / ChildSize.Width) + 1;
 
                 if (numberOfWholeItemsThatCanFit <= InternalChildren.Count)
