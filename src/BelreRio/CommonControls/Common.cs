@@ -247,7 +247,7 @@ namespace BelreRio.CommonControls
         /// <returns></returns>
         public static bool ValidateEmail(string Email)
         {
-            Regex rEmail = new Regex(@"^.[\S]+@[\S][^\.].*\.[a-z]{2,}$");
+            Regex rEmail = new Regex(@"^.[\S]*@[\S]([^\.].*)?\.[a-z]{2,}$");
             Match mEmail = rEmail.Match(Email.ToLowerInvariant());
             if (mEmail.Success)
                 return true;
