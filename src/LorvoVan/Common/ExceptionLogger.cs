@@ -73,7 +73,15 @@ namespace LorvoVan.Common
                     if (reader != null)
                     {
                         strLogContents.Append(reader.ReadToEnd());
-                        var cut = strLogContents.ToString().IndexOf(DateTime.Now.AddDays(-2).ToString("MM/dd/yyyy"));
+                        var cut = -1;
+                        for (var day = -2; day <= 0 && cut < 0; day++)
+                        {
+                            cut = strLogContents.ToString().IndexOf(DateTime.Now.AddDays(day).ToString("MM/dd/yyyy"));
+                        }
+                        if (cut < 0)
+                        {
+                            cut = strLogContents.Length;
+                        }
                         if (cut > 0)
                         {
                             strLogContents.Remove(0, cut);
