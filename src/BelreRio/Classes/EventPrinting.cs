@@ -160,17 +160,23 @@ namespace BelreRio.Classes
 
                         Package package = Package.Open(xpsFilePath, FileMode.Create);
                         XpsDocument doc = new XpsDocument(package);
-                        XpsDocumentWriter writer = XpsDocument.CreateXpsDocumentWriter(doc);
-                        VisualsToXpsDocument v2p = writer.CreateVisualsCollator() as VisualsToXpsDocument;
-
-                        foreach (var item in Visuals)
+                        try
                         {
-                            v2p.Write(item);
-                        }
+                            XpsDocumentWriter writer = XpsDocument.CreateXpsDocumentWriter(doc);
+                            VisualsToXpsDocument v2p = writer.CreateVisualsCollator() as VisualsToXpsDocument;
 
-                        v2p.EndBatchWrite();
-                        doc.Close();
-                        package.Close();
+                            foreach (var item in Visuals)
+                            {
+                                v2p.Write(item);
+                            }
+
+                            v2p.EndBatchWrite();
+                        }
+                        finally
+                        {
+                            doc.Close();
+                            package.Close();
+                        }
 
                         xpsFilePath = xpsFilePath.Replace(@"\","/");
                         xpsFilePath = "file:///" + xpsFilePath;
