@@ -590,10 +590,10 @@ namespace BelreRio.CommonControls
                 {
                     double amountToMove = _distanceToTravel * FrictionAfterRelease;
 
-                    if (amountToMove > _terminalVelocity)
+                    if (Math.Abs(amountToMove) > _terminalVelocity)
                     {
-                        amountToMove = _terminalVelocity;
-                        _distanceToTravel -= _terminalVelocity;
+                        amountToMove = Math.Sign(amountToMove) * _terminalVelocity;
+                        _distanceToTravel -= amountToMove;
                     }
                     else
                     {
