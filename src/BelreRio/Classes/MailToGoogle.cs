@@ -298,8 +298,10 @@ namespace BelreRio.Classes
             {
                 IPHostEntry iphost = Dns.Resolve(provider);//Get host server name
                 IPEndPoint endPoint = new IPEndPoint(iphost.AddressList[0], port);//Combine Server with port
-                Socket socket = new Socket(endPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
-                socket.Connect(endPoint);
+                using (Socket socket = new Socket(endPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp))
+                {
+                    socket.Connect(endPoint);
+                }
                 string url = "https://www.google.com/accounts/ClientLogin";
                 NameValueCollection formData = new NameValueCollection();
                 formData.Add("accountType", "HOSTED_OR_GOOGLE");
