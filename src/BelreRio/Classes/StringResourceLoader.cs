@@ -88,8 +88,11 @@ namespace BelreRio.Classes
                     {
                         if (null != streamInfo)
                         {
-                            resDictionary = (ResourceDictionary)xamlReader.LoadAsync(streamInfo.Stream);
-                            CurrentApplication.Resources.MergedDictionaries.Add(resDictionary);
+                            using (streamInfo.Stream)
+                            {
+                                resDictionary = (ResourceDictionary)xamlReader.LoadAsync(streamInfo.Stream);
+                                CurrentApplication.Resources.MergedDictionaries.Add(resDictionary);
+                            }
                         }
                     }
                     catch (Exception loadException)
