@@ -76,6 +76,7 @@ namespace BelreRio.Classes
                         }
                         catch (Exception exc)
                         {
+                            LorvoVan.Common.ExceptionLogger.AppendToLog(exc);
                             resourceDictionaryFound = false;
                         }
                     }
