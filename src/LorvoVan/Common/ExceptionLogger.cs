@@ -15,9 +15,11 @@ namespace LorvoVan.Common
         {
             try
             {
-                var m_LogSource = new EventLog();
-                m_LogSource.Source = "HPTouchSmartNotes";
-                m_LogSource.WriteEntry("Application Name: IXVEVO TouchSmart Notes\n Exception Type:" + excep.GetType() + "\n" + excep.StackTrace, EventLogEntryType.Error);
+                using (var m_LogSource = new EventLog())
+                {
+                    m_LogSource.Source = "HPTouchSmartNotes";
+                    m_LogSource.WriteEntry("Application Name: IXVEVO TouchSmart Notes\n Exception Type:" + excep.GetType() + "\n" + excep.StackTrace, EventLogEntryType.Error);
+                }
             }
             catch (SecurityException)
             {
@@ -36,9 +38,11 @@ namespace LorvoVan.Common
         {
             try
             {
-                var m_LogSource = new EventLog();
-                m_LogSource.Source = "HPTouchSmartNotes";
-                m_LogSource.WriteEntry("Application Name: IXVEVO TouchSmart Notes\n" + excep, EventLogEntryType.Information);
+                using (var m_LogSource = new EventLog())
+                {
+                    m_LogSource.Source = "HPTouchSmartNotes";
+                    m_LogSource.WriteEntry("Application Name: IXVEVO TouchSmart Notes\n" + excep, EventLogEntryType.Information);
+                }
             }
             catch (SecurityException)
             {
