@@ -23,11 +23,11 @@ namespace LorvoVan.Common
             }
             catch (SecurityException)
             {
-                AppendInfo("Under Privileged");
+                AppendInfo("Under Privileged" + Environment.NewLine + "Exception Type:" + excep.GetType() + Environment.NewLine + excep.StackTrace);
             }
             catch
             {
-                AppendInfo("Error writing to log");
+                AppendInfo("Error writing to log" + Environment.NewLine + "Exception Type:" + excep.GetType() + Environment.NewLine + excep.StackTrace);
             }
         }
 
@@ -46,11 +46,11 @@ namespace LorvoVan.Common
             }
             catch (SecurityException)
             {
-                AppendInfo("Under Privileged");
+                AppendInfo("Under Privileged" + Environment.NewLine + excep);
             }
             catch
             {
-                AppendInfo("Error writing to log");
+                AppendInfo("Error writing to log" + Environment.NewLine + excep);
             }
         }
 
