@@ -209,9 +209,9 @@ namespace BelreRio.CommonControls
                     oBitmapEncoder.Save(oStrem);
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                ExceptionLogger.AppendToLog(ex);
             }
             return oTargetBitmap;
         }
