@@ -651,7 +651,7 @@ namespace BelreRio.CommonControls
                         readData = sr.ReadToEnd();
                         sr.Close();
                         sr.Dispose();
-                        if (string.IsNullOrEmpty(readData))
+                        if (string.IsNullOrEmpty(readData) || !readData.Contains("</DataRoot>"))
                         {
                             if (!readData.Contains("</DataRoot>"))
                             {
