@@ -388,7 +388,7 @@ namespace BelreRio.DAL.User
                         else
                         {
                             xmlUserIcon = xmlDoc.CreateElement("UserIconImage");
-                            xmlUserIcon.InnerXml = User.Icon.ToString();
+                            xmlUserIcon.InnerXml = User.Icon == null ? string.Empty : User.Icon.ToString();
                             Root.AppendChild(xmlUserIcon);
                         }
 
