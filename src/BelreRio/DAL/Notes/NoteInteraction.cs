@@ -521,7 +521,7 @@ namespace BelreRio.DAL.Notes
                         else
                         {
                             XmlNode _elem = xdocNote.CreateElement("AuthorName");
-                            _elem.InnerXml = objNote.AuthorName;
+                            _elem.InnerXml = CommonDataFunctions.ModifyString(objNote.AuthorName);
                             element.AppendChild(_elem);
                         }
                         if (common.CheckTagExists("NoteText", elem))
@@ -1941,7 +1941,7 @@ namespace BelreRio.DAL.Notes
                     else
                     {
                         XmlNode _elem = xdocNote.CreateElement("AuthorName");
-                        _elem.InnerXml = objNote.AuthorName;
+                        _elem.InnerXml = CommonDataFunctions.ModifyString(objNote.AuthorName);
                         element.AppendChild(_elem);
                     }
                     if (common.CheckTagExists("NoteText", elem))
