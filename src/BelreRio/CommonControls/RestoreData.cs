@@ -296,8 +296,8 @@ namespace BelreRio.CommonControls
                             }
                         }
                     }
-                    intCounter = 0;
                 }
+                intCounter = 0;
             }
             catch (Exception ex)
             {
