@@ -289,9 +289,9 @@ namespace BelreRio.CommonControls
                         }
                         if (strFileName.ToLower().Contains("stationary"))
                         {
-                            if (System.DateTime.Now.Subtract(LastRestoreTime).TotalSeconds > 10)
+                            if (System.DateTime.Now.Subtract(LastRestoreTimeStationary).TotalSeconds > 10)
                             {
-                                LastRestoreTime = System.DateTime.Now;
+                                LastRestoreTimeStationary = System.DateTime.Now;
                                  DataRestoredStationary();
                             }
                         }
