@@ -1337,7 +1337,7 @@ namespace BelreRio.DAL.ToDoList
 
                     List.ScaleY = common.CheckTagExists("ScaleY", xMain) ?
                         xMain.GetFirstElementByTagName("ScaleY").InnerText != null &&
-                        xMain.GetFirstElementByTagName("ScaleX").InnerText != "0.24" ?
+                        xMain.GetFirstElementByTagName("ScaleY").InnerText != "0.24" ?
                         Convert.ToDouble(xMain.GetFirstElementByTagName("ScaleY").InnerText,
                         new CultureInfo("en-US")) : 0.65 : 0.65;
 
@@ -1450,7 +1450,7 @@ namespace BelreRio.DAL.ToDoList
 
                     List.ScaleY = common.CheckTagExists("ScaleY", xMain) ?
                         xMain.GetFirstElementByTagName("ScaleY").InnerText != null &&
-                        xMain.GetFirstElementByTagName("ScaleX").InnerText != "0.24" ?
+                        xMain.GetFirstElementByTagName("ScaleY").InnerText != "0.24" ?
                         Convert.ToDouble(xMain.GetFirstElementByTagName("ScaleY").InnerText,
                         new CultureInfo("en-US")) : 0.65 : 0.65;
 
