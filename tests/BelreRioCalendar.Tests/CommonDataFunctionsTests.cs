@@ -50,5 +50,12 @@ namespace BelreRioCalendar.Tests
             Assert.Null(CommonDataFunctions.UnprotectData(null));
             Assert.Equal(string.Empty, CommonDataFunctions.UnprotectData("not base64!"));
         }
+
+        [Fact]
+        public void TagCheckOnMissingElementIsFalse()
+        {
+            Assert.False(common.CheckTagExists("UserName", null));
+            Assert.False(CommonDataFunctions.CheckIFTagIsEmpty("UserName", null));
+        }
     }
 }

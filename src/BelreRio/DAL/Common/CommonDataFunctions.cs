@@ -884,7 +884,7 @@ namespace BelreRio.DAL.Common
             {
                 return xeleNode.CheckTagExists(TagName);
             }
-            return xeleNode.CheckTagExists(TagName);
+            return false;
         }
 
         /// <summary>
@@ -899,7 +899,7 @@ namespace BelreRio.DAL.Common
             {
                 return xeleNode.CheckTagExists(TagName);
             }
-            return xeleNode.CheckTagExists(TagName);
+            return false;
         }
 
         /// <summary>
