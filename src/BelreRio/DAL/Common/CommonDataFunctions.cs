@@ -325,13 +325,15 @@ namespace BelreRio.DAL.Common
             BitmapImage bitmapImage = null;
             try
             {
-                Stream stream = new FileStream(CommonDataFunctions.StationaryImagesPath + @"\" + relPath, FileMode.Open);
-                bitmapImage = new BitmapImage();
-                bitmapImage.BeginInit();
-                bitmapImage.CacheOption = BitmapCacheOption.OnLoad;
-                bitmapImage.StreamSource = stream;
-                bitmapImage.EndInit();
-                stream.Close();
+                using (Stream stream = new FileStream(CommonDataFunctions.StationaryImagesPath + @"\" + relPath, FileMode.Open))
+                {
+                    bitmapImage = new BitmapImage();
+                    bitmapImage.BeginInit();
+                    bitmapImage.CacheOption = BitmapCacheOption.OnLoad;
+                    bitmapImage.StreamSource = stream;
+                    bitmapImage.EndInit();
+                    stream.Close();
+                }
 
                 if (bitmapImage == null)
                     bitmapImage = new BitmapImage(new Uri(@"pack://application:,,,/Images/" + CommonDataFunctions.DefaultStationary));
@@ -357,19 +359,21 @@ namespace BelreRio.DAL.Common
                 {
                     if (File.Exists(ImagePath))
                     {
-                        Stream objStream = new FileStream(ImagePath, FileMode.Open, FileAccess.Read);
-                        if (objStream.Length != 0)
+                        using (Stream objStream = new FileStream(ImagePath, FileMode.Open, FileAccess.Read))
                         {
-                            objBitmapImage = new BitmapImage();
-                            objBitmapImage.BeginInit();
-                            objBitmapImage.CacheOption = BitmapCacheOption.OnLoad;
-                            objBitmapImage.StreamSource = objStream;
-                            objBitmapImage.EndInit();
-                            objStream.Close();
-                        }
-                        else
-                        {
-                            objBitmapImage = null;
+                            if (objStream.Length != 0)
+                            {
+                                objBitmapImage = new BitmapImage();
+                                objBitmapImage.BeginInit();
+                                objBitmapImage.CacheOption = BitmapCacheOption.OnLoad;
+                                objBitmapImage.StreamSource = objStream;
+                                objBitmapImage.EndInit();
+                                objStream.Close();
+                            }
+                            else
+                            {
+                                objBitmapImage = null;
+                            }
                         }
                     }
                     else
