@@ -1749,7 +1749,7 @@ namespace BelreRio.DAL.Notes
                         {
                             if (File.Exists(strDestPath))
                             {
-                                File.Copy(ImagePath, CommonDataFunctions.StationaryImagesPath + "\\" + Path.GetFileNameWithoutExtension(strDestPath) + "_" + currentdate.ToString("hhmmss") + Path.GetExtension(strDestPath).ToString());
+                                File.Copy(ImagePath, CommonDataFunctions.StationaryImagesPath + "\\" + Path.GetFileNameWithoutExtension(strDestPath) + "_" + DateTime.Now.ToString("hhmmss") + Path.GetExtension(strDestPath).ToString());
                                 return NoteClass.AddStationaryImageOutput.Overwrite;
                             }
                             else
