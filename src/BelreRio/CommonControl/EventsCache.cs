@@ -299,7 +299,7 @@ namespace BelreRio.CommonControl
                                     }
                                 }
                             }
-                            else if (startDate.Date > cacheEndDate.Date || endDate.Date < cacheStartDate.Date)
+                            else if (startDate.Date > cacheEndDate.Date || endDate.Date < cacheStartDate.Date || (startDate.Date < cacheStartDate.Date && endDate.Date > cacheEndDate.Date))
                             {
                                 eventCollectionFromEventCache = GetEventsBetweenSpecifiedRange(startDate, endDate);
                             }
