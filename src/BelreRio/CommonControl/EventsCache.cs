@@ -281,8 +281,11 @@ namespace BelreRio.CommonControl
                                 if (startDate.Date >= cacheStartDate.Date && endDate.Date <= cacheEndDate.Date)
                                         break;
 
-                                cacheStartDate = eventsForCurrPreNextThreeMonths[0].EventDate;
-                                cacheEndDate = eventsForCurrPreNextThreeMonths[eventsForCurrPreNextThreeMonths.Count - 1].EventDate;
+                                if (eventsForCurrPreNextThreeMonths != null && eventsForCurrPreNextThreeMonths.Count > 0)
+                                {
+                                    cacheStartDate = eventsForCurrPreNextThreeMonths[0].EventDate;
+                                    cacheEndDate = eventsForCurrPreNextThreeMonths[eventsForCurrPreNextThreeMonths.Count - 1].EventDate;
+                                }
                                 Monitor.Wait(cacheLock, 1);
                             }
 
