@@ -339,6 +339,10 @@ namespace BelreRio.CommonControl
                             eventCollectionFromEventCache = GetEventsBetweenSpecifiedRange(startDate, endDate); 
                         }
                     }
+                    else
+                    {
+                        eventCollectionFromEventCache = GetEventsBetweenSpecifiedRange(startDate, endDate);
+                    }
                 }
                 return eventCollectionFromEventCache;
             }
