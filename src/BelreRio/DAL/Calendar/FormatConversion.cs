@@ -403,7 +403,7 @@ namespace BelreRio.DAL.Calendar
 
                 if (eveEntry != null)
                 {
-                    if (!string.IsNullOrEmpty(eveEntry.Title.Text.ToString()) && eveEntry.Title != null)
+                    if (eveEntry.Title != null && !string.IsNullOrEmpty(eveEntry.Title.Text))
                     {
                         objEvent.Title = eveEntry.Title.Text;
                     }
