@@ -397,7 +397,7 @@ namespace BelreRio.DAL.Calendar
                                     EventFeed gcalEvent = objCommonDataFunction.calservToken.Query(myQuery);
                                     if (gcalEvent != null)
                                     {
-                                        lstDeletedFetchedEvents.Add(gcalEvent.Entries[0] as EventEntry);
+                                        lstDeletedFetchedEvents[lstDeletedFetchedEvents.Count - 1] = gcalEvent.Entries[0] as EventEntry;
                                     }
                                 }
                                 catch
