@@ -222,13 +222,13 @@ namespace BelreRio.DAL.Calendar
                         && (objEvent.Date_From.ToString("HH:mm").CompareTo(StartDate.ToString("HH:mm")) != -1))
                         || objEvent.Date_To.CompareTo(StartDate) == 1)
                     {
-                        if (counter <= Count)
+                        if (counter < Count)
                         {
                             lstEvents.Add(objEvent);
                             counter = counter + 1;
                         }
                     }
-                    if (counter > Count)
+                    if (counter >= Count)
                     {
                         break;
                     }
