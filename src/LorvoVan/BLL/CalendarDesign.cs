@@ -181,7 +181,7 @@ namespace LorvoVan.BLL
                     List<DateTime> lstDates = new List<DateTime>();
                     if (DateTo != CultureInfo.CurrentCulture.Calendar.MinSupportedDateTime)
                     {
-                        TimeSpan span = DateTo.Subtract(DateFrom);
+                        TimeSpan span = DateTo.Date.Subtract(DateFrom.Date);
                         int dateDiff = Convert.ToInt32(span.TotalDays);
                         DateTime calDate = DateFrom;
                         for (int i = 0; i <= dateDiff; i++)
