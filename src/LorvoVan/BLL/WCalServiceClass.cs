@@ -369,8 +369,10 @@ namespace LorvoVan.BLL
                 objAppInteraction.WriteToXML(lstEvents);
                 IsSuccessUpdated = WindowsCalendarUpdateEvents(lstEvents, WCalFeed);
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                ExceptionLogger.AppendToLog(e);
+                throw;
             }
 
             return IsSuccessUpdated;
