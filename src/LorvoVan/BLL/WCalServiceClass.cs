@@ -185,8 +185,9 @@ namespace LorvoVan.BLL
             {
                 isReturn = objWCalInteraction.UpdateEvents(lstEvents, WCalFeed);
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                ExceptionLogger.AppendToLog(e);
             }
 
             return isReturn;
