@@ -147,13 +147,11 @@ namespace LorvoVan.BLL
             mOutResult += "END:VCALENDAR";
             string strFile = "\\Event" + strFileName + ".ics";
             string strPath = CommonDataFunctions.ImagesPath + strFile;
-            FileStream objFileStream = File.Create(strPath);
-            StreamWriter objWriter = new StreamWriter(objFileStream);
-            objWriter.Write(mOutResult);
-            objWriter.Close();
-            objFileStream.Close();
-            objWriter.Dispose();
-            objFileStream.Dispose();
+            using (FileStream objFileStream = File.Create(strPath))
+            using (StreamWriter objWriter = new StreamWriter(objFileStream))
+            {
+                objWriter.Write(mOutResult);
+            }
 
             return strPath;
         }
