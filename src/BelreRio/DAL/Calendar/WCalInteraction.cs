@@ -352,13 +352,11 @@ namespace BelreRio.DAL.Calendar
                     strUpdatedICSFile = strUpdatedICSFile + "END:VCALENDAR";
                     File.Delete(CommonControls.Common.FilePath);
                     //Now write the updated text to Public Calendar iCS file
-                    FileStream fsCal = new FileStream(CommonControls.Common.FilePath, FileMode.CreateNew, FileAccess.ReadWrite);
-                    StreamWriter strmwrtr = new StreamWriter(fsCal);
-                    strmwrtr.Write(strUpdatedICSFile);
-                    strmwrtr.Close();
-                    fsCal.Close();
-                    strmwrtr.Dispose();
-                    fsCal.Dispose();
+                    using (FileStream fsCal = new FileStream(CommonControls.Common.FilePath, FileMode.CreateNew, FileAccess.ReadWrite))
+                    using (StreamWriter strmwrtr = new StreamWriter(fsCal))
+                    {
+                        strmwrtr.Write(strUpdatedICSFile);
+                    }
                     objComDataFunc.strIcsFile = strUpdatedICSFile;
                     objAppInteraction.UpdateEventAppId(lstEvents, out intUpdatedEvents);
                     return true;
@@ -392,13 +390,11 @@ namespace BelreRio.DAL.Calendar
                 }
 
                 //Now write the updated text to Public Calendar iCS file
-                FileStream fsCal = new FileStream(CommonControls.Common.FilePath, FileMode.Create, FileAccess.Write);
-                StreamWriter strmwrtr = new StreamWriter(fsCal);
-                strmwrtr.Write(GetApplicationCalendarBasicFormat());
-                strmwrtr.Close();
-                fsCal.Close();
-                strmwrtr.Dispose();
-                fsCal.Dispose();
+                using (FileStream fsCal = new FileStream(CommonControls.Common.FilePath, FileMode.Create, FileAccess.Write))
+                using (StreamWriter strmwrtr = new StreamWriter(fsCal))
+                {
+                    strmwrtr.Write(GetApplicationCalendarBasicFormat());
+                }
                 objAppInteraction.UpdateAppLastUpdatedDate(CultureInfo.CurrentCulture.Calendar.MinSupportedDateTime, "Windows");
                 //Update the calendar Last Updated date also
                 objComDataFunc.UpdateCalendarLastUpdatedDate(CultureInfo.CurrentCulture.Calendar.MinSupportedDateTime, "Windows");
@@ -672,13 +668,11 @@ namespace BelreRio.DAL.Calendar
                 }
                 File.Delete(CommonControls.Common.FilePath);
                 //Now write the updated text to Public Calendar iCS file
-                FileStream fsCal = new FileStream(CommonControls.Common.FilePath, FileMode.Create, FileAccess.ReadWrite);
-                StreamWriter strmwrtr = new StreamWriter(fsCal);
-                strmwrtr.Write(strWinCalFileString);
-                strmwrtr.Close();
-                fsCal.Close();
-                strmwrtr.Dispose();
-                fsCal.Dispose();
+                using (FileStream fsCal = new FileStream(CommonControls.Common.FilePath, FileMode.Create, FileAccess.ReadWrite))
+                using (StreamWriter strmwrtr = new StreamWriter(fsCal))
+                {
+                    strmwrtr.Write(strWinCalFileString);
+                }
                 objComDataFunc.strIcsFile = strWinCalFileString;
                 return true;
             }
@@ -727,13 +721,11 @@ namespace BelreRio.DAL.Calendar
 
                 File.Delete(CommonControls.Common.FilePath);
                 //Now write the updated text to Public Calendar iCS file
-                FileStream fsCal = new FileStream(CommonControls.Common.FilePath, FileMode.CreateNew, FileAccess.ReadWrite);
-                StreamWriter strmwrtr = new StreamWriter(fsCal);
-                strmwrtr.Write(strICSFile);
-                strmwrtr.Close();
-                fsCal.Close();
-                strmwrtr.Dispose();
-                fsCal.Dispose();
+                using (FileStream fsCal = new FileStream(CommonControls.Common.FilePath, FileMode.CreateNew, FileAccess.ReadWrite))
+                using (StreamWriter strmwrtr = new StreamWriter(fsCal))
+                {
+                    strmwrtr.Write(strICSFile);
+                }
                 objComDataFunc.strIcsFile = strICSFile;
 
             }
