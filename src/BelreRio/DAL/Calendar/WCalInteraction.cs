@@ -208,13 +208,12 @@ namespace BelreRio.DAL.Calendar
         {
             try
             {
-                FileStream calStrem = new FileStream(CommonControls.Common.FilePath, FileMode.Open, FileAccess.Read);
-                StreamReader calReader = new StreamReader(calStrem);
-                calReader.DiscardBufferedData();
-                objComDataFunc.strIcsFile = calReader.ReadToEnd();
-                calReader.Close();
-                calStrem.Close();
-                calStrem.Dispose();
+                using (FileStream calStrem = new FileStream(CommonControls.Common.FilePath, FileMode.Open, FileAccess.Read))
+                using (StreamReader calReader = new StreamReader(calStrem))
+                {
+                    calReader.DiscardBufferedData();
+                    objComDataFunc.strIcsFile = calReader.ReadToEnd();
+                }
             }
             catch (Exception Ex)
             {
