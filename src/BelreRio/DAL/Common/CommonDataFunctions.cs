@@ -332,7 +332,6 @@ namespace BelreRio.DAL.Common
                     bitmapImage.CacheOption = BitmapCacheOption.OnLoad;
                     bitmapImage.StreamSource = stream;
                     bitmapImage.EndInit();
-                    stream.Close();
                 }
 
                 if (bitmapImage == null)
@@ -368,7 +367,6 @@ namespace BelreRio.DAL.Common
                                 objBitmapImage.CacheOption = BitmapCacheOption.OnLoad;
                                 objBitmapImage.StreamSource = objStream;
                                 objBitmapImage.EndInit();
-                                objStream.Close();
                             }
                             else
                             {
